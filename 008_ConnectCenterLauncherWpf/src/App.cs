@@ -2,12 +2,13 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Drawing;
+using System.Reactive;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ConnectCenter.Launcher.Wpf.Properties;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using ReactiveUI;
 using Evvovik.Connect.Logging.Frontend.Library;
 using Evvovik.Connect.Logging.Interfaces;
@@ -33,7 +34,7 @@ namespace ConnectCenter.Launcher.Wpf
         /// <value>
         /// <see cref="ReactiveCommand" /> to exit the application.
         /// </value>
-        private IReactiveCommand ContextMenuQuitCommand { get; set; }
+        private ReactiveCommand<object, Unit> ContextMenuQuitCommand { get; set; }
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -85,6 +86,8 @@ namespace ConnectCenter.Launcher.Wpf
         private void InitializeTaskbarIcon()
         {
             _icon = new TaskbarIcon { Icon = new Icon("images/BraviLio.ico") };
+            // H.NotifyIcon shows an icon created in code only once it is forced to.
+            _icon.ForceCreate(false);
 
             _icon.ContextMenu = CreateContextMenu();
         }
@@ -94,8 +97,7 @@ namespace ConnectCenter.Launcher.Wpf
         /// </summary>
         internal ContextMenu CreateContextMenu()
         {
-            var quitCommand = ReactiveCommand.Create();
-            quitCommand.Subscribe(ContextMenuQuitClicked);
+            var quitCommand = ReactiveCommand.Create<object>(ContextMenuQuitClicked);
             ContextMenuQuitCommand = quitCommand;
 
             var contextMenu = new ContextMenu
