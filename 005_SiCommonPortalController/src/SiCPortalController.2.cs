@@ -54,7 +54,7 @@ namespace SiCommonPortalController
                     await portalClientData.PortalClient.OpenOrderAsync(order);
                     // Mono-control mode, where the order goes straight to a running client and
                     // that client is made visible.
-                    await this.requestPortalVisibilityHandler.Invoke(SiEPortalVisibilityMode.PC_OPEN, clientType);
+                    await this.requestVisibilityModeHandler.Invoke(SiEPortalVisibilityMode.PC_OPEN, clientType);
                 }
                 else  // normal Portal Mode
                 {

@@ -378,7 +378,7 @@ namespace SiCommonPortalController
                             }
                             // The client is added to the list and its events are connected before
                             // the type and id are set.
-                            ret.PortalClient = obj as SiIPortalInterface;
+                            ret.PortalClient = (SiIPortalInterface)obj;
                             portalClientList.Add(ret);
                             AddEventHandlers(ret.PortalClient);
                             ret.ClientType = clientType;
@@ -554,7 +554,7 @@ namespace SiCommonPortalController
                     SiCPortalClientData client = clientData;
                     // The copy in client is captured by the lambda so each task gets its own
                     // client instead of a shared loop variable.
-                    tasks.Add(Task.Factory.StartNew(() => client.PortalClient.SetEnvironmentDataAsync(environmentData)));
+                    tasks.Add(Task.Run(() => client.PortalClient.SetEnvironmentDataAsync(environmentData)));
                 }
             }
             // This blocks the calling thread until every client has received the data. A failure
