@@ -8,6 +8,18 @@ using System.Windows.Threading;
 namespace FenraNo
 {
     /// <summary>
+    /// Basis der modernisierten ScrollViewer; die Darstellung liefert der Style der jeweiligen
+    /// Unterklasse.
+    /// </summary>
+    public class SiCScrollViewerBase : ScrollViewer
+    {
+        /// <summary>
+        /// Konstruktor
+        /// </summary>
+        public SiCScrollViewerBase() { }
+    }
+
+    /// <summary>
     /// Repräsentiert einen ScrollViewer. Dieser besitzt eine modernisierte Darstellungsform
     /// </summary>
     [TemplatePart(Name = "PART_ScrollContentPresenter", Type = typeof(ScrollContentPresenter))]

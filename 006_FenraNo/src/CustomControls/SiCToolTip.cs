@@ -134,7 +134,7 @@ namespace FenraNo.CustomControls {
 		/// </summary>
 		public override void OnApplyTemplate() {
 			base.OnApplyTemplate();
-			this.SetValue(PritaTia.Behavior.SiCManagedEffectLayerPresenter.EffectSourcesProperty, SiCToolTip.BlurId);
+			this.SetValue(SiEffects.Behavior.SiCManagedEffectLayerPresenter.EffectSourcesProperty, SiCToolTip.BlurId);
 		}
 		/// <summary>
 		/// Recognizes when the Content property changes.
@@ -193,7 +193,7 @@ namespace FenraNo.CustomControls {
 			if (this._ownerCache != null) {
 				// The previous id is saved so OnClosed can restore it; if it was null, OnClosed
 				// restores neither the id nor ClipToBounds.
-				this._oldBlurIdCache = this._ownerCache.GetValue(PritaTia.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty);
+				this._oldBlurIdCache = this._ownerCache.GetValue(SiEffects.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty);
 				FrameworkElement contentRoot = VisualTreeHelper.GetChild(this._ownerCache, 0) as FrameworkElement;
 				if (contentRoot != null) {
 					this._oldClipToBoundsCache = contentRoot.ClipToBounds;
@@ -202,7 +202,7 @@ namespace FenraNo.CustomControls {
 				}
 				// Pointing the window's effect layer to this tool-tip's id applies the background
 				// blur.
-				this._ownerCache.SetValue(PritaTia.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty, SiCToolTip.BlurId);
+				this._ownerCache.SetValue(SiEffects.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty, SiCToolTip.BlurId);
 			}
 		}
 		/// <summary>
@@ -231,7 +231,7 @@ namespace FenraNo.CustomControls {
 			}
 			this._currentStoryboards.Clear();
 			if (this._ownerCache != null && this._oldBlurIdCache != null) {
-				this._ownerCache.SetValue(PritaTia.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty, this._oldBlurIdCache);
+				this._ownerCache.SetValue(SiEffects.Behavior.SiCEffectLayerManager.EffectLayerSourceIDProperty, this._oldBlurIdCache);
 				FrameworkElement contentRoot = VisualTreeHelper.GetChild(this._ownerCache, 0) as FrameworkElement;
 				if (contentRoot != null) {
 					contentRoot.ClipToBounds = this._oldClipToBoundsCache;

@@ -171,7 +171,12 @@ namespace FenraNo.Diagnostics
 
             // The call site carries the caller's file, line and member so layouts show the
             // original caller instead of this helper.
-            NLog.LogCallSite logCallSite = new NLog.LogCallSite(CallerFile, CallerLine, CallerMember);
+            NLog.LogEventInfo NewLogEventInfo(string message)
+            {
+                NLog.LogEventInfo logEventInfo = new NLog.LogEventInfo(SiELogLevelToNLogLogLevel(LogLevel), LoggerName, message);
+                logEventInfo.SetCallerInfo(null, CallerMember, CallerFile, CallerLine);
+                return logEventInfo;
+            }
 
             // logBuilder is always empty here, so logMessage equals LogMessage; a null LogMessage
             // becomes an empty string.
@@ -179,7 +184,7 @@ namespace FenraNo.Diagnostics
 
             if (logMessage.Length < _maxMsgLength)
             {
-                NLog.LogManager.GetLogger(LoggerName).Log(new NLog.LogEventInfo(SiELogLevelToNLogLogLevel(LogLevel), LoggerName, logCallSite, logMessage));
+                NLog.LogManager.GetLogger(LoggerName).Log(NewLogEventInfo(logMessage));
             }
             else
             {
@@ -214,14 +219,14 @@ namespace FenraNo.Diagnostics
 
                     // The head ends without the cut character; that character starts the
                     // remainder.
-                    NLog.LogManager.GetLogger(LoggerName).Log(new NLog.LogEventInfo(SiELogLevelToNLogLogLevel(LogLevel), LoggerName, logCallSite, string.Format("{0}" + "\n" + "Log entry was split because of its length. See next entry for remainder.", cutLogMessage.Substring(0, lastNewLineCharacterIndex))));
+                    NLog.LogManager.GetLogger(LoggerName).Log(NewLogEventInfo(string.Format("{0}" + "\n" + "Log entry was split because of its length. See next entry for remainder.", cutLogMessage.Substring(0, lastNewLineCharacterIndex))));
                     // The prefix adds about 30 characters to the remainder, so a remainder just
                     // under the limit can still need one more pass.
                     cutLogMessage = string.Format("Continuation of last entry: \n" + "{0}", cutLogMessage.Substring(lastNewLineCharacterIndex));
                 }
 
                 // Logs the final remainder; it is at most _maxMsgLength characters.
-                NLog.LogManager.GetLogger(LoggerName).Log(new NLog.LogEventInfo(SiELogLevelToNLogLogLevel(LogLevel), LoggerName, logCallSite, cutLogMessage));
+                NLog.LogManager.GetLogger(LoggerName).Log(NewLogEventInfo(cutLogMessage));
             }
         }
 

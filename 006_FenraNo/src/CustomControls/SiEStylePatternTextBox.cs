@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// Style pattern of SiCTextBox.
+    /// </summary>
+    public enum SiEStylePatternTextBox
+    {
+        Default
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// Style pattern of SiCToggleButton.
+    /// </summary>
+    public enum SiEStylePatternToggleButton
+    {
+        Default
+    }
+}

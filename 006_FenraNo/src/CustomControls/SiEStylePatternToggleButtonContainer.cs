@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// Style pattern of SiCToggleButtonContainer.
+    /// </summary>
+    public enum SiEStylePatternToggleButtonContainer
+    {
+        Default
+    }
+}

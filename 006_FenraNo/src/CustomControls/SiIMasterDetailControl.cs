@@ -1,0 +1,10 @@
+namespace FenraNo.CustomControls
+{
+    /// <summary>
+    /// Data context of the matching SiCMasterDetail control.
+    /// </summary>
+    public interface SiIMasterDetailControl
+    {
+
+    }
+}

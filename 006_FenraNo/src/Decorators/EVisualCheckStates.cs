@@ -1,0 +1,13 @@
+namespace FenraNo.Decorators
+{
+    /// <summary>
+    /// CheckStates group of SiCVisualStateDecorator; Automatic follows the decorated element.
+    /// </summary>
+    public enum EVisualCheckStates
+    {
+        Automatic,
+        Checked,
+        Unchecked,
+        Indeterminate
+    }
+}

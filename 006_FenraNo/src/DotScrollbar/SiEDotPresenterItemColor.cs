@@ -1,0 +1,10 @@
+namespace FenraNo.DotScrollbar
+{
+    /// <summary>
+    /// Colour of a SiCDotPresenterItem.
+    /// </summary>
+    public enum SiEDotPresenterItemColor
+    {
+        Unkown
+    }
+}
