@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 using System.Configuration.Install;
 using System.ServiceProcess;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 using SharpCompress.Common;
 
 namespace BrideNo

@@ -143,11 +143,11 @@ namespace BrideNo
         private static ArrayList _selectedProductCodes = new ArrayList();
 
         /// <summary>
-        /// Writes nothing and always returns 0; messages reach OnLogUpdate only through
-        /// WriteToLogAlways.
+        /// Hands the entry to OnLogUpdate, if anyone listens; always returns 0.
         /// </summary>
         public static int WriteToLog(string logentry)
         {
+            if (OnLogUpdate != null) OnLogUpdate(logentry);
             return 0;
         }
 
@@ -432,7 +432,7 @@ namespace BrideNo
             return strDataFolder;
         }
 
-        private static bool MyDirExists(string foldernname)
+        internal static bool MyDirExists(string foldernname)
         {
             if (!string.IsNullOrEmpty(foldernname))
             {
@@ -442,7 +442,7 @@ namespace BrideNo
             return false;
         }
 
-        private static bool MyFileExists(string filename)
+        internal static bool MyFileExists(string filename)
         {
             if (!string.IsNullOrEmpty(filename))
             {

@@ -13,14 +13,8 @@ namespace BrideNo
 {
     public partial class EvvovikProductManager
     {
-        /// <summary>
-        /// Passed by the overloads in place of every argument the caller does not supply.
-        /// </summary>
-        private string _emptyParameter;
-
         public string InstallRoot { get; set; }
 
-        public List<EvvovikProductDefinition> EvvovikProductDefinitions;
         public bool AddDriverItems { get; set; }
         public bool NoOtherEvvovikApps { get; set; } // BAA975-1267. flag to indicate no other evvovik apps installed (besides evvovik health)
 
@@ -47,7 +41,7 @@ namespace BrideNo
             string convertcode = this.ConvertProductGUIDToCode(myproductcode);
             if (String.IsNullOrEmpty(convertcode))
             {
-                this.WriteToLog("IsProductInstalled convertcode could not be created from: " + myproductcode);
+                WriteToLog("IsProductInstalled convertcode could not be created from: " + myproductcode);
                 return false;
             }
             EvvovikProductDefinition SSItem = this.GetProductDefinition(myproductcode);
@@ -55,7 +49,7 @@ namespace BrideNo
             // and the definition update at the end is skipped.
             if (SSItem == null)
             {
-                this.WriteToLog("IsProductInstalled product not found in definitions: " + myproductcode);
+                WriteToLog("IsProductInstalled product not found in definitions: " + myproductcode);
             }
             else
             {
@@ -114,8 +108,8 @@ namespace BrideNo
             }
             catch (Exception ex)
             {
-                this.WriteToLog("Exception in IsProductInstalled GetValue DisplayName");
-                this.WriteToLog("Exception: " + ex.Message);
+                WriteToLog("Exception in IsProductInstalled GetValue DisplayName");
+                WriteToLog("Exception: " + ex.Message);
             }
             if (String.IsNullOrEmpty(prevAppProductName) && !String.IsNullOrEmpty(displayname))
             {
@@ -150,8 +144,8 @@ namespace BrideNo
             }
             catch (Exception ex)
             {
-                this.WriteToLog("Exception in IsProductInstalled OpenSubKey SOFTWARE\\Classes\\Installer\\Products\\");
-                this.WriteToLog("Exception: " + ex.Message);
+                WriteToLog("Exception in IsProductInstalled OpenSubKey SOFTWARE\\Classes\\Installer\\Products\\");
+                WriteToLog("Exception: " + ex.Message);
             }
             if (installerprodregkey != null)
             {
@@ -162,7 +156,7 @@ namespace BrideNo
                     // An icon cached under \Windows\Installer\ says nothing about the application
                     // folder, so only icons elsewhere give the path. Only an .exe icon is taken as
                     // the executable.
-                    if (!String.IsNullOrEmpty(iconpath) && this.MyFileExists(iconpath) && !iconpath.ToUpper().Contains("\\WINDOWS\\INSTALLER\\"))
+                    if (!String.IsNullOrEmpty(iconpath) && MyFileExists(iconpath) && !iconpath.ToUpper().Contains("\\WINDOWS\\INSTALLER\\"))
                     {
                         FileInfo finfo = new FileInfo(iconpath);
                         prevApplicationPath = finfo.Directory.FullName;
@@ -190,31 +184,31 @@ namespace BrideNo
                 if ((reguninstallinstallprod != null) && (reguninstallinstallprod.GetValue("InstallLocation") != null))
                 {
                     // A trailing backslash is needed because "CADCAM\" is appended directly below.
-                    prevInstallRoot = this.TrailingBackslash(reguninstallinstallprod.GetValue("InstallLocation").ToString());
+                    prevInstallRoot = TrailingBackslash(reguninstallinstallprod.GetValue("InstallLocation").ToString());
                     reguninstallinstallprod.Close();
                 }
             }
             catch (Exception ex)
             {
-                this.WriteToLog("Exception in IsProductInstalled GetValue InstallLocation");
-                this.WriteToLog("Exception: " + ex.Message);
+                WriteToLog("Exception in IsProductInstalled GetValue InstallLocation");
+                WriteToLog("Exception: " + ex.Message);
             }
             // Probing order: a folder named after AppDirName first, then a folder named after the
             // base name. The base-name fallbacks apply only when the definition has no provider
             // key. The third branch sets a path without counting the product as found.
-            if (!String.IsNullOrEmpty(prevInstallRoot) && this.MyDirExists(prevInstallRoot))
+            if (!String.IsNullOrEmpty(prevInstallRoot) && MyDirExists(prevInstallRoot))
             {
-                if (this.MyFileExists((prevInstallRoot + "CADCAM\\" + prevAppDirName + "\\" + prevAppBaseName + ".exe")))
+                if (MyFileExists((prevInstallRoot + "CADCAM\\" + prevAppDirName + "\\" + prevAppBaseName + ".exe")))
                 {
                     prevApplicationPath = (prevInstallRoot + "CADCAM\\" + prevAppDirName + "\\");
                     productfound = true;
                 }
-                else if (String.IsNullOrEmpty(appprovkey) && this.MyFileExists((prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\" + prevAppBaseName + ".exe")))
+                else if (String.IsNullOrEmpty(appprovkey) && MyFileExists((prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\" + prevAppBaseName + ".exe")))
                 {
                     prevApplicationPath = (prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\");
                     productfound = true;
                 }
-                else if (String.IsNullOrEmpty(appprovkey) && this.MyDirExists((prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\")))
+                else if (String.IsNullOrEmpty(appprovkey) && MyDirExists((prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\")))
                 {
                     prevApplicationPath = (prevInstallRoot + "CADCAM\\" + prevAppBaseName + "\\");
                 }
@@ -230,10 +224,10 @@ namespace BrideNo
                     productfound = true;
                     if (reguninstallinstallprod.GetValue("ApplicationLocation") != null)
                     {
-                        applicationlocation = this.TrailingBackslash(reguninstallinstallprod.GetValue("ApplicationLocation").ToString());
+                        applicationlocation = TrailingBackslash(reguninstallinstallprod.GetValue("ApplicationLocation").ToString());
                         if (!String.IsNullOrEmpty(applicationlocation))
                         {
-                            prevApplicationPath = this.TrailingBackslash(applicationlocation);
+                            prevApplicationPath = TrailingBackslash(applicationlocation);
                         }
                         reguninstallinstallprod.Close();
                     }
@@ -241,14 +235,14 @@ namespace BrideNo
             }
             catch (Exception ex)
             {
-                this.WriteToLog("Exception in IsProductInstalled GetValue ApplicationLocation");
-                this.WriteToLog("Exception: " + ex.Message);
+                WriteToLog("Exception in IsProductInstalled GetValue ApplicationLocation");
+                WriteToLog("Exception: " + ex.Message);
             }
             try
             {
                 if (!String.IsNullOrEmpty(prevInstallRoot))
                 {
-                    prevInstallRoot = this.TrailingBackslash(prevInstallRoot);
+                    prevInstallRoot = TrailingBackslash(prevInstallRoot);
                 }
                 // The install root is recomputed two levels above the application path, matching
                 // the <root>\CADCAM\<app>\ layout. This overrides any InstallLocation read
@@ -261,8 +255,8 @@ namespace BrideNo
             }
             catch (Exception ex)
             {
-                this.WriteToLog("Exception in IsProductInstalled GetParentDir");
-                this.WriteToLog("Exception: " + ex.Message);
+                WriteToLog("Exception in IsProductInstalled GetParentDir");
+                WriteToLog("Exception: " + ex.Message);
             }
             // The ref values may already hold definition or display-name data when this returns
             // false.
@@ -270,13 +264,13 @@ namespace BrideNo
             {
                 return false;
             }
-            if (!String.IsNullOrEmpty(prevApplicationPath) && this.MyDirExists(prevApplicationPath))
+            if (!String.IsNullOrEmpty(prevApplicationPath) && MyDirExists(prevApplicationPath))
             {
-                if (String.IsNullOrEmpty(appexename) || !this.MyFileExists(appexename))
+                if (String.IsNullOrEmpty(appexename) || !MyFileExists(appexename))
                 {
-                    appexename = (this.TrailingBackslash(prevApplicationPath) + prevAppBaseName + ".exe");
+                    appexename = (TrailingBackslash(prevApplicationPath) + prevAppBaseName + ".exe");
                 }
-                if (this.MyFileExists(appexename))
+                if (MyFileExists(appexename))
                 {
                     appversion = this.GetExecutableProductVersion(appexename);
                 }
@@ -308,8 +302,8 @@ namespace BrideNo
                     }
                     catch (Exception ex)
                     {
-                        this.WriteToLog("Exception in IsProductInstalled convert version");
-                        this.WriteToLog("Exception: " + ex.Message);
+                        WriteToLog("Exception in IsProductInstalled convert version");
+                        WriteToLog("Exception: " + ex.Message);
                     }
                     try
                     {
@@ -322,15 +316,15 @@ namespace BrideNo
                     }
                     catch (Exception ex)
                     {
-                        this.WriteToLog("Exception in IsProductInstalled displayname handling");
-                        this.WriteToLog("Exception: " + ex.Message);
+                        WriteToLog("Exception in IsProductInstalled displayname handling");
+                        WriteToLog("Exception: " + ex.Message);
                     }
                 }
             }
             string buildfullname = prevAppBaseName;
             if (!String.IsNullOrEmpty(prevBaseFullVersion))
             {
-                if (this.IsEvvovikAppName(prevAppBaseName))
+                if (IsEvvovikAppName(prevAppBaseName))
                 {
                     buildfullname = (buildfullname + " SW " + prevBaseFullVersion);
                 }
@@ -355,7 +349,7 @@ namespace BrideNo
             }
             if (!String.IsNullOrEmpty(prevApplicationPath))
             {
-                prevApplicationPath = this.TrailingBackslash(prevApplicationPath);
+                prevApplicationPath = TrailingBackslash(prevApplicationPath);
                 if (String.IsNullOrEmpty(prevAppDirName) || !prevApplicationPath.ToUpper().Contains("\\" + prevAppDirName + "\\"))
                 {
                     prevAppDirName = new DirectoryInfo(prevApplicationPath).Name;

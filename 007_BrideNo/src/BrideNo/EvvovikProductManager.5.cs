@@ -12,12 +12,12 @@ using System.Xml;
 using System.Linq;
 
 using SharpCompress;
-using SharpCompress.Archive;
-using SharpCompress.Archive.Zip;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Zip;
 using SharpCompress.Common;
 using SharpCompress.IO;
-using SharpCompress.Compressor;
-using SharpCompress.Compressor.Deflate;
+using SharpCompress.Compressors;
+using SharpCompress.Compressors.Deflate;
 using System.Security.Cryptography;
 
 

@@ -8,9 +8,9 @@ using System.Security.Principal;
 using System.Xml;
 using Ionic.Zip;
 using SharpCompress.Common;
-using SharpCompress.Archive;
-using SharpCompress.Archive.Zip;
-using SharpCompress.Compressor.Deflate;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Zip;
+using SharpCompress.Compressors.Deflate;
 using System.Management;
 
 namespace BrideNo
@@ -333,13 +333,13 @@ namespace BrideNo
                                 }
 
                                 using (var stream = File.OpenRead(ziparchive))
-                                using (var archive = ArchiveFactory.Open(stream, Options.KeepStreamsOpen))
+                                using (var archive = ArchiveFactory.Open(stream, new SharpCompress.Readers.ReaderOptions { LeaveStreamOpen = true }))
                                 {
                                     foreach (var entry in archive.Entries.Where(entry => !entry.IsDirectory))
                                     {
                                         try
                                         {
-                                            entry.WriteToDirectory(restoreFolder, ExtractOptions.Overwrite | ExtractOptions.ExtractFullPath);
+                                            entry.WriteToDirectory(restoreFolder, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
                                         }
                                         catch (Exception e)
                                         {
@@ -392,11 +392,11 @@ namespace BrideNo
                                     }
 
                                     using (var stream = File.OpenRead(ziparchive))
-                                    using (var archive = ArchiveFactory.Open(stream, Options.KeepStreamsOpen))
+                                    using (var archive = ArchiveFactory.Open(stream, new SharpCompress.Readers.ReaderOptions { LeaveStreamOpen = true }))
                                     {
                                         foreach (var entry in archive.Entries.Where(entry => !entry.IsDirectory))
                                         {
-                                            entry.WriteToDirectory(restoreFolder, ExtractOptions.Overwrite | ExtractOptions.ExtractFullPath);
+                                            entry.WriteToDirectory(restoreFolder, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
                                         }
                                     }
                                 }

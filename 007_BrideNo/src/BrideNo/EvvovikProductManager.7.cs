@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Configuration.Install;
 using System.ServiceProcess;
 using Microsoft.Win32;
-using EvvovikProductManager;
 using System.Linq;
 
 namespace BrideNo

@@ -28,16 +28,12 @@ namespace BrideNo {
 
     public string InstallDir { get; set; }
 
-    public string InstallRoot { get; set; }
-
     public string InstallRootCADCAM { get; set; }
 
     public string ProductOutputFile { get; set; }
 
 
     public bool AddAppDataFolders { get; set; }
-
-    public bool AddDriverItems { get; set; }
 
     public bool AddLicenseManager { get; set; }
 
@@ -55,15 +51,13 @@ namespace BrideNo {
 
     public bool LoadProductDefinitions { get; set; }
 
-    public bool NoOtherEvvovikApps { get; set; }
-
     public bool SaveDeletedItemsLog { get; set; }
 
     public bool SearchGenericShortcuts { get; set; }
 
     public bool SkipExtractLicenseManager { get; set; }
 
-    public ArrayList SelectedProductCodes { get; set; }
+    public ArrayList SelectedProductCodes { get => _selectedProductCodes; set => _selectedProductCodes = value; }
 
 
     private string _sidString = string.Empty;
@@ -78,6 +72,9 @@ namespace BrideNo {
 
     private string _userProgramsShortcutPath = string.Empty;
 
+    /// <summary>
+    /// Passed by the overloads in place of every argument the caller does not supply.
+    /// </summary>
     private string _emptyParameter = string.Empty;
 
     private int _currentProgress = 0;
@@ -334,9 +331,6 @@ namespace BrideNo {
               }
               if (updnode.Attributes["ProductCode"] != null) {
                 code = updnode.Attributes["ProductCode"].Value;
-              }
-              if (updnode.Attributes["Description"] != null) {
-                code = updnode.Attributes["Description"].Value;
               }
               if (updnode.Attributes["BaseFullVersion"] != null) {
                 full = updnode.Attributes["BaseFullVersion"].Value;

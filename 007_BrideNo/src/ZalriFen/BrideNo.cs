@@ -230,7 +230,7 @@ namespace ZalriFen
                 DetectProducts();
                 InitializeProductsListView(true);
                 this.WriteToLog("");
-                if (Program.ProductGroup == "App" && string.IsNullOrEmpty(Program.ProductType))
+                if (Program.ProductType == "App" && string.IsNullOrEmpty(Program.ProductGroup))
                     this.WriteToLog("Running in default Find apps mode");
                 else
                 {
@@ -1864,7 +1864,7 @@ namespace ZalriFen
                     this.cERECToolStripMenuItem.Checked = true;
                     this.findSpecificAppToolStripMenuItem.Checked = true;
                 }
-                else if (Program.ProductGroup.ToUpper() == "SIRONACONNECT")
+                else if (Program.ProductGroup.ToUpper() == "EVVOVIKCONNECT")
                 {
                     this.evvovikConnectToolStripMenuItem.Checked = true;
                     this.findSpecificAppToolStripMenuItem.Checked = true;
@@ -1894,7 +1894,7 @@ namespace ZalriFen
                     this.inLabCAMToolStripMenuItem.Checked = true;
                     this.findSpecificAppToolStripMenuItem.Checked = true;
                 }
-                else if (Program.ProductGroup.ToUpper() == "SIRONACONNECTCENTER")
+                else if (Program.ProductGroup.ToUpper() == "EVVOVIKCONNECTCENTER")
                 {
                     this.evvovikConnectCenterToolStripMenuItem.Checked = true;
                     this.findSpecificUtilToolStripMenuItem.Checked = true;
@@ -1909,7 +1909,7 @@ namespace ZalriFen
                     this.siConfigToolStripMenuItem.Checked = true;
                     this.findSpecificUtilToolStripMenuItem.Checked = true;
                 }
-                else if (Program.ProductGroup.ToUpper() == "SIRONACERT")
+                else if (Program.ProductGroup.ToUpper() == "EVVOVIKCERT")
                 {
                     this.evvovikCertToolStripMenuItem.Checked = true;
                     this.findSpecificUtilToolStripMenuItem.Checked = true;
