@@ -37,7 +37,6 @@ namespace ComponentOwl.BetterListView
 
     public class BetterListViewItemCheckedEventArgs : EventArgs
     {
-        public BetterListViewItem Item { get; internal set; }
     }
 
     public class BetterListViewHitTestInfo
@@ -70,8 +69,6 @@ namespace ComponentOwl.BetterListView
         public ListViewItem.ListViewSubItem this[int index] => this._inner[index];
 
         public ListViewItem.ListViewSubItem this[string name] => this._inner.Cast<ListViewItem.ListViewSubItem>().FirstOrDefault(s => s.Name == name);
-
-        public int Count => this._inner.Count;
 
         public void AddRange(BetterListViewSubItem[] items)
         {
@@ -127,8 +124,6 @@ namespace ComponentOwl.BetterListView
 
         public int Count => this._list().Count;
 
-        public BetterListViewItem this[int index] => (BetterListViewItem)this._list()[index];
-
         public void Add(BetterListViewItem item) => this._add(item);
 
         /// <summary>Selects exactly the given items (SelectedItems only).</summary>
@@ -179,8 +174,6 @@ namespace ComponentOwl.BetterListView
         {
             this._inner = inner;
         }
-
-        public int Count => this._inner.Count;
 
         public BetterListViewGroup this[int index] => (BetterListViewGroup)this._inner[index].Tag;
 
@@ -300,7 +293,7 @@ namespace ComponentOwl.BetterListView
         protected override void OnItemChecked(ItemCheckedEventArgs e)
         {
             base.OnItemChecked(e);
-            this.ItemChecked?.Invoke(this, new BetterListViewItemCheckedEventArgs { Item = e.Item as BetterListViewItem });
+            this.ItemChecked?.Invoke(this, new BetterListViewItemCheckedEventArgs());
         }
 
         private class KeyComparer : IComparer

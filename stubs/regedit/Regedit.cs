@@ -17,7 +17,8 @@ namespace Regedit
     {
         public static int Main(string[] args)
         {
-            string file = args.FirstOrDefault(a => !a.StartsWith("/") && !a.StartsWith("-"));
+            // Switches are one letter (/s); a path may itself start with a slash.
+            string file = args.FirstOrDefault(a => !(a.Length == 2 && (a[0] == '/' || a[0] == '-')));
             if (file == null)
             {
                 Console.Error.WriteLine("Usage: regedit /s file.reg");

@@ -31,12 +31,12 @@ namespace BrideNo.Tests
         /// </summary>
         public static string Reset(string name)
         {
-            Program.ReadArguments(new string[0]);
+            // Every switch off and every setting the switches or the window set emptied.
             foreach (FieldInfo field in typeof(Program).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 if (field.FieldType == typeof(bool))
                     field.SetValue(null, false);
-                else if (field.FieldType == typeof(string) && field.Name.StartsWith("Product") || field.Name == "BackupDefinition" || field.Name == "BackupFolder" || field.Name == "ExportFolder")
+                else if (field.FieldType == typeof(string) && (field.Name.StartsWith("Product") || field.Name.EndsWith("Folder") || field.Name == "BackupDefinition" || field.Name == "OutputFileName"))
                     field.SetValue(null, string.Empty);
             }
             Program.ProductCodes.Clear();

@@ -27,9 +27,35 @@ namespace BrideNo.Tests
         }
 
         [Fact]
+        public void DetectionAddsUncataloguedProductsOfTheGroup()
+        {
+            string root = Machine.Reset("generic");
+            Machine.Install("{E7A0AAAA-0000-4000-8000-00000000AAAA}", "CEREC Guide SW 2.0.0.7", root, "CEREC Guide", "CEREC Guide");
+            Program.ReadArguments(new[] { "-adminmode", "-productgroup:CEREC" });
+            using (ZalriFen.BrideNo form = Machine.Open())
+            {
+                Machine.Call(form, "StartFindClick", null, null);
+                Machine.Wait(form);
+                BetterListViewItem row = Assert.Single(Machine.Get<BetterListView>(form, "ProductsBLV").Items);
+                Assert.Equal(new[] { "CEREC Guide SW 2.0.0.7", "2.0.0" }, new[] { 0, 3 }.Select(i => row.SubItems[i].Text));
+                // Mono's registry gives subkey names in lower case.
+                Assert.Equal("{E7A0AAAA-0000-4000-8000-00000000AAAA}", row.SubItems[2].Text, ignoreCase: true);
+            }
+        }
+
+        [Fact]
         public void ManagerLogEntriesReachItsListeners()
         {
             Machine.Reset("log");
+            Assert.Contains(LogEntriesOfAFailedLookup(), e => e.Contains("SPM1004"));
+        }
+
+        /// <summary>
+        /// Kept apart from the test so the manager's static folders are read after Machine set
+        /// them (Mono may initialise a type when it compiles the method that uses it).
+        /// </summary>
+        private static List<string> LogEntriesOfAFailedLookup()
+        {
             List<string> entries = new List<string>();
             EvvovikProductManager.LogUpdate listener = entries.Add;
             EvvovikProductManager.OnLogUpdate += listener;
@@ -41,7 +67,7 @@ namespace BrideNo.Tests
             {
                 EvvovikProductManager.OnLogUpdate -= listener;
             }
-            Assert.Contains(entries, e => e.Contains("SPM1004"));
+            return entries;
         }
     }
 }

@@ -428,6 +428,7 @@ namespace BrideNo
 				        WriteToLogAlways("ImportRegfile error, could not import: " + regFile);
 				        return false;
                     }
+                    success = true;
                 }
                 else
                 {

@@ -13,6 +13,7 @@ namespace WinForms.Controls
     {
         private readonly ProgressBar progressBar;
         private readonly BackgroundWorker worker;
+        private bool starting;
 
         public ProgressWorker()
         {
@@ -31,9 +32,26 @@ namespace WinForms.Controls
 
         public event RunWorkerCompletedEventHandler RunCompleted;
 
-        public bool IsBusy => this.worker.IsBusy;
+        public bool IsBusy => this.starting || this.worker.IsBusy;
 
-        public void RunAsync() => this.worker.RunWorkerAsync();
+        /// <summary>
+        /// The worker starts from the message loop, so what the caller does after RunAsync on the
+        /// UI thread (such as the rest of the window's Load) is done before DoWork runs.
+        /// </summary>
+        public void RunAsync()
+        {
+            if (!this.IsHandleCreated)
+            {
+                this.worker.RunWorkerAsync();
+                return;
+            }
+            this.starting = true;
+            this.BeginInvoke((Action)(() =>
+            {
+                this.starting = false;
+                this.worker.RunWorkerAsync();
+            }));
+        }
 
         public void CancelAsync() => this.worker.CancelAsync();
 

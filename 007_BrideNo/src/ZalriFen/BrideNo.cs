@@ -2525,9 +2525,9 @@ namespace ZalriFen
                 {
                     if (file.ToUpper().EndsWith(".LOG") || file.ToUpper().EndsWith(".TXT") || file.ToUpper().EndsWith(".XML"))
                     {
-                        // These tests run on the full path returned by GetFiles, so the Contains
-                        // checks also match folder names.
-                        if (file.ToUpper().StartsWith("SETUP LOG") || file.ToUpper().StartsWith("INSTALL") || file.ToUpper().Contains("CEREC") || file.ToUpper().Contains("INLAB") || file.ToUpper().Contains("CONNECT") || file.ToUpper().Contains("EVVOVIK") || file.ToUpper().StartsWith("WIBU"))
+                        // The StartsWith tests look at the file name; the Contains checks run on
+                        // the full path returned by GetFiles, so they also match folder names.
+                        if (Path.GetFileName(file).ToUpper().StartsWith("SETUP LOG") || Path.GetFileName(file).ToUpper().StartsWith("INSTALL") || file.ToUpper().Contains("CEREC") || file.ToUpper().Contains("INLAB") || file.ToUpper().Contains("CONNECT") || file.ToUpper().Contains("EVVOVIK") || Path.GetFileName(file).ToUpper().StartsWith("WIBU"))
                         {
                             // The tool's own log file is left out.
                             if (file.ToUpper() != Program.LogFile.ToUpper())
