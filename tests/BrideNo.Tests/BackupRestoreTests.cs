@@ -10,7 +10,7 @@ using Xunit;
 namespace BrideNo.Tests
 {
     /// <summary>
-    /// Issue 5, jobs 4 and 5: create a backup and restore it, and the .sbd and .reg round trip
+    /// Creating a backup and restoring it, and the .sbd and .reg round trip
     /// they rest on.
     /// </summary>
     public class BackupRestoreTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace BrideNo.Tests
 {
     /// <summary>
-    /// Issue 5, job 6: export the installed products, and the items of the checked products, to
+    /// Export of the installed products, and the items of the checked products, to
     /// XML.
     /// </summary>
     public class ExportTests

@@ -10,7 +10,8 @@ using Xunit;
 namespace BrideNo.Tests
 {
     /// <summary>
-    /// One test per job of the window (issue 5, jobs 1-3 and 8), through its own handlers.
+    /// One test per job of the window (detect, scan, remove and the options), through its own
+    /// handlers.
     /// </summary>
     public class JobTests
     {

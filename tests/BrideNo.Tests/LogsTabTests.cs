@@ -10,7 +10,7 @@ using Xunit;
 namespace BrideNo.Tests
 {
     /// <summary>
-    /// Issue 5, job 7: the Logs tab (list, zip, delete) and the Backups tab (list, delete).
+    /// The Logs tab (list, zip, delete) and the Backups tab (list, delete).
     /// </summary>
     public class LogsTabTests
     {
