@@ -142,6 +142,17 @@ namespace FenraNo.BackgroundEffect
          if (target.TargetProperty == null)
             throw new InvalidOperationException(GetType().FullName + ": TargetProperty is not set");
 
+         // A shared instance that is already bound hands each further target its own copy.
+         if (TargetObject != null)
+         {
+            SiCVisualBindingExtensionBase<T> copy = (SiCVisualBindingExtensionBase<T>)MemberwiseClone();
+            copy.TargetObject = null;
+            copy.TargetProperty = null;
+            copy.bindingSource = EVisualBindingSource.Default;
+            copy.BindingSource = bindingSource;
+            return copy.ProvideValue(serviceProvider);
+         }
+
          // Binding happens here, so the returned Result is already filled, or null if the visual
          // could not be found yet.
          BindToInternal(target.TargetObject as DependencyObject, target.TargetProperty);
@@ -227,6 +238,13 @@ namespace FenraNo.BackgroundEffect
          TargetProperty = prop;
          TargetObject = target;
 
+         FrameworkElement fe = target as FrameworkElement;
+         if (fe != null)
+         {
+            fe.Unloaded += fe_Unloaded;
+            fe.Loaded += fe_Loaded;
+         }
+
          if (UpdateVisualBinding())
             return true;  // Visual is found, Update was done.
 
@@ -302,6 +320,22 @@ namespace FenraNo.BackgroundEffect
          // Re-resolves on every render target change, so the bound value follows additions and
          // removals.
          UpdateVisualBinding();
+      }
+
+      private void fe_Unloaded(object sender, RoutedEventArgs e)
+      {
+         if (bindingSource == EVisualBindingSource.RenderTarget)
+            SiCRenderTarget.RenderTargetsChanged -= SiCRenderTarget_RenderTargetsChanged;
+      }
+
+      private void fe_Loaded(object sender, RoutedEventArgs e)
+      {
+         if (bindingSource == EVisualBindingSource.RenderTarget)
+         {
+            SiCRenderTarget.RenderTargetsChanged -= SiCRenderTarget_RenderTargetsChanged;
+            SiCRenderTarget.RenderTargetsChanged += SiCRenderTarget_RenderTargetsChanged;
+            UpdateVisualBinding();
+         }
       }
 
       #region FindVisual
