@@ -29,9 +29,9 @@ namespace FenraNo.BackgroundEffect
             FrameworkElement fe = visual as FrameworkElement;
             if (fe != null)
             {
-               SetViewRect(fe);
-               // Each call attaches one more handler; repeated updates on the same element add
-               // handlers that all run on every resize.
+               vb.ViewportUnits = BrushMappingMode.Absolute;
+               vb.Viewport = new Rect(fe.RenderSize);
+               fe.SizeChanged -= fe_SizeChanged;
                fe.SizeChanged += fe_SizeChanged;
             }
          }
@@ -51,8 +51,8 @@ namespace FenraNo.BackgroundEffect
 
       private void SetViewRect(FrameworkElement fe)
       {
-         // Result still holds the earlier value during the first call from ProccessVisual, so the
-         // initial viewport is set only on a later size change.
+         // Result holds the brush last returned by ProccessVisual, which sets the initial viewport
+         // itself; this updates it on later size changes.
          VisualBrush vb = Result;
          if (vb != null)
          {
