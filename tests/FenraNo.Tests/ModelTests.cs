@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using FenraNo.Base;
+using FenraNo.Data;
 using FenraNo.SelectionList;
 using Xunit;
 
@@ -26,6 +28,41 @@ namespace FenraNo.Tests
             {
                 return Items.FirstOrDefault(m => m.GetProperty<string>("Name") == info.Name);
             }
+        }
+
+        // A plain child (not a DependencyObject), whose selection the parent is told of as a
+        // forwarded property change.
+        private class Choice : SiIChildObject, SiISelectable
+        {
+            public bool IsVisible => true;
+            public bool IsSelected { get; set; }
+        }
+
+        private class Choices : SiCSelectableItemsNotifyObject<Choice>
+        {
+            public void Select(Choice choice)
+            {
+                choice.IsSelected = true;
+                OnItemPropertyChanged(choice, "IsSelected");
+            }
+        }
+
+        [Fact]
+        public void SelectedItems_LoseChildrenThatAreRemovedOrReplaced()
+        {
+            var choices = new Choices();
+            var first = new Choice();
+            var second = new Choice();
+            choices.Items.Add(first);
+            choices.Items.Add(second);
+            choices.Select(first);
+            choices.Select(second);
+            Assert.Equal(new[] { first, second }, choices.SelectedItems);
+
+            choices.Items.Remove(first);
+            Assert.Equal(new[] { second }, choices.SelectedItems);
+            choices.Items[0] = new Choice();
+            Assert.Empty(choices.SelectedItems);
         }
 
         [Fact]

@@ -47,6 +47,19 @@ namespace FenraNo.Base
 				case NotifyCollectionChangedAction.Reset:
 					_selectedItems.Clear();
 					break;
+				case NotifyCollectionChangedAction.Remove:
+				case NotifyCollectionChangedAction.Replace:
+					if (e.OldItems != null)
+					{
+						foreach (var oldItem in e.OldItems)
+						{
+							if (oldItem is TItem)
+							{
+								_selectedItems.Remove((TItem)oldItem);
+							}
+						}
+					}
+					break;
 			}
 		}
 
