@@ -96,6 +96,7 @@ namespace FenraNo.Behaviors
           _rootManager.Unregister(this);
         _rootManager = null;
         _attachObject = null;
+        if (_newFocus == this) _newFocus = null;
       }
 
       private void uie_LayoutUpdated(object sender, EventArgs e)
