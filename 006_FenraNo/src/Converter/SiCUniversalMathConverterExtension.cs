@@ -203,10 +203,11 @@ namespace FenraNo.Converter
 			object result = DependencyProperty.UnsetValue;
 			if (parameter != null)
 			{
-				// Decimal points become commas, so the later double.Parse only reads "1.5" as 1.5
-				// under a culture whose decimal separator is a comma.
-				parameter = parameter.ToString().Replace('.', ',');
+				// Non-string parameters are written with the invariant culture, so the parsing below
+				// reads "1.5" as 1.5 under any culture.
+				parameter = System.Convert.ToString(parameter, CultureInfo.InvariantCulture);
 			}
+			double numberOperand;
 			if (value is Thickness)
 			{
 				var converter = new ThicknessConverter();
@@ -247,9 +248,9 @@ namespace FenraNo.Converter
 				// numbers.
 				result = thickWert;
 			}
-			else if (IsNumber(value) && IsNumber(parameter))
+			else if (IsNumber(value) && parameter != null && double.TryParse(parameter.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out numberOperand))
 			{
-				double operand = double.Parse(parameter.ToString());
+				double operand = numberOperand;
 
 				switch (CurrentMathOperator)
 				{
@@ -273,12 +274,15 @@ namespace FenraNo.Converter
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			object result = DependencyProperty.UnsetValue;
-
+			if (parameter != null)
+			{
+				// As in Convert, the parameter is read with the invariant culture.
+				parameter = System.Convert.ToString(parameter, CultureInfo.InvariantCulture);
+			}
+			double rightOperand;
 			if (value is Thickness)
 			{
 				var converter = new ThicknessConverter();
-				// Unlike Convert, the parameter here is not rewritten, so separators are read as
-				// given.
 				var operand = (Thickness)converter.ConvertFromInvariantString(parameter.ToString());
 				var thickWert = (Thickness)value;
 
@@ -311,13 +315,10 @@ namespace FenraNo.Converter
 				}
 				result = thickWert;
 			}
-			else if (IsNumber(value) && IsNumber(parameter))
+			else if (IsNumber(value) && parameter != null && double.TryParse(parameter.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rightOperand))
 			{
 				// Reversal only holds where the forward step lost nothing, e.g. multiply by 0
 				// cannot be undone.
-				double rightOperand = double.Parse(parameter.ToString());
-
-
 				switch (CurrentMathOperator)
 				{
 					case SiEMathOperator.Addition:
