@@ -229,9 +229,10 @@ namespace FenraNo.CustomControls
             FrameworkElement target = sender as FrameworkElement;
 
             // A null TargetId is ignored, so clearing the property neither registers nor removes
-            // the element; removal only happens on Unloaded.
+            // the element; removal happens on Unloaded or when the id changes to another value.
             if (target != null && args.NewValue != null)
             {
+                RemoveFromId(_targets, args.OldValue, target);
                 // Initialisiere die Liste falls noch keine Liste mit dieser Id vorhanden ist
                 if (!_targets.ContainsKey(args.NewValue))
                 {
@@ -292,6 +293,7 @@ namespace FenraNo.CustomControls
 
             if (source != null && args.NewValue != null)
             {
+                RemoveFromId(_sources, args.OldValue, source);
                 // Initialisiere die Liste falls noch keine Liste mit dieser Id vorhanden ist
                 if (!_sources.ContainsKey(args.NewValue))
                 {
@@ -359,6 +361,28 @@ namespace FenraNo.CustomControls
 
                 // falls das Element aus der Visual-Hierarchie genommen wird, soll es auch aus der Liste genommen werden
                 connector.Unloaded += Connector_Unloaded;
+            }
+        }
+
+        /// <summary>
+        /// Entfernt einen Connector aus der Liste einer einzelnen Id
+        /// </summary>
+        private static void RemoveFromId(Dictionary<object, List<FrameworkElement>> connectors, object id, FrameworkElement connector)
+        {
+            List<FrameworkElement> connectorList;
+
+            if (id != null && connectors.TryGetValue(id, out connectorList) && connectorList.Remove(connector))
+            {
+                if (connectorList.Count == 0)
+                {
+                    connectors.Remove(id);
+                }
+
+                connector.Loaded -= Target_Loaded;
+                connector.SizeChanged -= Target_SizeChanged;
+                connector.Loaded -= Source_Loaded;
+                connector.SizeChanged -= Source_SizeChanged;
+                connector.Unloaded -= Connector_Unloaded;
             }
         }
 
@@ -549,16 +573,41 @@ namespace FenraNo.CustomControls
         /// <param name="e">Argumente</param>
         private static void Connector_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Only the source handlers are detached here, whatever the element's type.
+            // The handlers are detached here and attached again when the element is loaded anew.
             FrameworkElement connectorElement = sender as FrameworkElement;
 
             connectorElement.Loaded -= Source_Loaded;
             connectorElement.SizeChanged -= Source_SizeChanged;
+            connectorElement.Loaded -= Target_Loaded;
+            connectorElement.SizeChanged -= Target_SizeChanged;
             connectorElement.Unloaded -= Connector_Unloaded;
+            connectorElement.Loaded -= Connector_Reloaded;
+            connectorElement.Loaded += Connector_Reloaded;
 
             // The element's type decides which dictionary it is removed from, matching the choice
             // made in AddConnector.
             RemoveConnector(connectorElement, connectorElement is SiIConnectorTarget);
+        }
+
+        /// <summary>
+        /// Registriert ein wieder geladenes Element erneut unter seinen Ids.
+        /// </summary>
+        private static void Connector_Reloaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement connectorElement = sender as FrameworkElement;
+            connectorElement.Loaded -= Connector_Reloaded;
+
+            object targetId = connectorElement.GetValue(TargetIdProperty);
+            object sourceId = connectorElement.GetValue(SourceIdProperty);
+
+            if (targetId != null)
+            {
+                TargetIdPropertyChanged(connectorElement, new DependencyPropertyChangedEventArgs(TargetIdProperty, null, targetId));
+            }
+            if (sourceId != null)
+            {
+                SourceIdPropertyChanged(connectorElement, new DependencyPropertyChangedEventArgs(SourceIdProperty, null, sourceId));
+            }
         }
 
         /// <summary>
