@@ -173,9 +173,9 @@ namespace FenraNo.CustomControls
         private static void IsDockAreaDropElementForPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             FrameworkElement fe = sender as FrameworkElement;
-            if (fe != null && args.NewValue is string)
+            if (fe != null)
             {
-                string identifier = (string)args.NewValue;
+                string identifier = args.NewValue as string;
                 if (!string.IsNullOrWhiteSpace(identifier))
                 {
                     // Weak references let registered elements be collected. Entries whose target
@@ -1125,6 +1125,10 @@ namespace FenraNo.CustomControls
 
         private bool IsElementUnderThisWindow(FrameworkElement element)
         {
+            if (PresentationSource.FromVisual(element) == null)
+            {
+                return false;
+            }
             //  Get the ScreenLocation by mapping the position of the FrameworkElement's origin to screen
             Point screenLocation = element.PointToScreen(new Point(0, 0));
             // description of PointToScreen: return  The device-dependent point of this Visual. Device-independent points must be correctly converted from device-dependent, by utilizing the rendering DPI on the Visual by using TransformToDevice.
@@ -1297,7 +1301,7 @@ namespace FenraNo.CustomControls
         {
             base.OnClosing(e);
             var source = PresentationSource.FromVisual(this) as HwndSource;
-            if (source != null)
+            if (source != null && !e.Cancel)
             {
                 source.RemoveHook(WndProc);
             }
