@@ -318,7 +318,7 @@ namespace FenraNo.CustomControls
                 }
             }
 
-            // The helper is null before the template is applied and after unload.
+            // The helper is null before the template is applied and while the control is unloaded.
             if (_flowDocumentViewerHelper != null)
             {
                 _flowDocumentViewerHelper.UpdateMouseCoords();
@@ -530,6 +530,12 @@ namespace FenraNo.CustomControls
             this.CommandBindings.Add(new CommandBinding(PrintCommand, OnPrintCommandExecute, OnPrintCommandCanExecuted));
             this.CommandBindings.Add(new CommandBinding(SaveCommand, OnSaveCommandExecute, OnSaveCommandCanExecuted));
             this.CommandBindings.Add(new CommandBinding(FitToWidthCommand, OnFitToWidthCommandExecute, OnFitToWidthCommandCanExecuted));
+            // The helper is detached on Unloaded, so it is attached again when the control reloads.
+            if (_flowDocumentViewerHelper == null)
+            {
+                _flowDocumentViewerHelper = new SiCFlowDocumentViewerHelper();
+                _flowDocumentViewerHelper.Attach(this, _scrollContent, GetTemplateChild("PART_ViewportContent") as FrameworkElement);
+            }
         }
 
         private void SiCFlowDocumentViewer_Unloaded(object sender, RoutedEventArgs e)
