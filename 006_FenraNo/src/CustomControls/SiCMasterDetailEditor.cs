@@ -114,7 +114,7 @@ namespace FenraNo.CustomControls
         static private void DataContextPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             SiCMasterDetailEditor myEd = sender as SiCMasterDetailEditor;
-            ListBox control = sender as ListBox;
+            FrameworkElement control = sender as FrameworkElement;
 
             if (myEd != null && control != null)
             {
