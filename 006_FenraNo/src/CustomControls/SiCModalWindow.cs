@@ -452,8 +452,6 @@ namespace FenraNo.CustomControls
             SiCModalWindow window = sender as SiCModalWindow;
             if (window != null)
             {
-                window.Close();
-
                 if (window.Owner != null)
                 {
                     window.Owner.BringIntoView();
