@@ -249,7 +249,7 @@ namespace FenraNo.CustomControls
                 {
                     command.Execute(CommandParameter, CommandTarget);
                 }
-                else if (Command.CanExecute(CommandParameter))
+                else if (command == null && Command.CanExecute(CommandParameter))
                 {
                     Command.Execute(CommandParameter);
                 }
