@@ -235,6 +235,15 @@ namespace FenraNo.CustomControls {
 		protected override bool IsItemItsOwnContainerOverride(object item) {
 			return item is SiCToggleButton;
 		}
+		/// <summary>
+		/// Prepares the specified element to display the specified item and recomputes arrows and ids once the container exists.
+		/// </summary>
+		/// <param name="element"></param>
+		/// <param name="item"></param>
+		protected override void PrepareContainerForItemOverride(DependencyObject element, object item) {
+			base.PrepareContainerForItemOverride(element, item);
+			InvalidateItemPosition();
+		}
 
 		#endregion overrides
 
