@@ -66,6 +66,11 @@ namespace FenraNo.Tests
             Assert.Null(view.GetGroup(1));
             Assert.Single(view.Groups);
 
+            words[0] = "xyz";
+            Assert.Equal(new[] { "de" }, view.GetGroup(2).Items);
+            Assert.Equal(new[] { "xyz" }, view.GetGroup(3).Items);
+
+            words[0] = "ab";
             view.Filter = w => w != "ab";
             Assert.Equal(new[] { "de" }, view.GetGroup(2).Items);
         }

@@ -188,6 +188,11 @@ namespace FenraNo.Data
                     HandleReset();
                     break;
 
+                case NotifyCollectionChangedAction.Replace:
+                    HandleItemsRemoved(e.OldItems);
+                    HandleItemsAdded(e.NewItems);
+                    break;
+
                 default:
                     break;
             }
