@@ -120,13 +120,14 @@ namespace FenraNo.DataTemplateSelectors {
           return false;
         if (!filterItemType.IsInstanceOfType(item)) {
           // An ExpandoObject can stand in for a typed item. It passes when its "__SourceDataType"
-          // entry holds a Type assignable to the filter type. Other non-matching items fall
-          // through and return true.
+          // entry holds a Type assignable to the filter type. Other non-matching items return
+          // false.
           if (item is ExpandoObject) {
             if (!((IDictionary<string, object>) item).TryGetValue("__SourceDataType", out var val) || !(val is Type) ||
                 !filterItemType.IsAssignableFrom((Type) val))
               return false;
-          }
+          } else
+            return false;
         }
       }
 
