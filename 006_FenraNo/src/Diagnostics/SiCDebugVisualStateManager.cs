@@ -10,11 +10,11 @@ namespace FenraNo.Diagnostics
     {
         /// <summary>
         /// Logs state changes when development logging is enabled. The base runs first, so the
-        /// logged result is the real outcome.
+        /// logged result is the real outcome. A state name no group defines returns false.
         /// </summary>
         protected override bool GoToStateCore(FrameworkElement control, FrameworkElement stateGroupsRoot, string stateName, VisualStateGroup group, VisualState state, bool useTransitions)
         {
-            bool result = base.GoToStateCore(control, stateGroupsRoot, stateName, group, state, useTransitions);
+            bool result = state != null && base.GoToStateCore(control, stateGroupsRoot, stateName, group, state, useTransitions);
 
             if (SiCLogger.IsDevelopmentLoggingEnabled)
             {
@@ -24,7 +24,7 @@ namespace FenraNo.Diagnostics
                     var sb = new StringBuilder();
                     string separator;
                     // Example: "…: GotoState('MouseOver', 'True') = True in Group 'CommonStates'".
-                    sb.AppendFormat("{0}: GotoState('{1}', '{2}') = {3} in Group '{4}'", SiCDebugHelper.IndentifyObject(control), stateName, useTransitions, result, group.Name);
+                    sb.AppendFormat("{0}: GotoState('{1}', '{2}') = {3} in Group '{4}'", SiCDebugHelper.IndentifyObject(control), stateName, useTransitions, result, group != null ? group.Name : null);
 
                     // When the level is also at or below Info, one line is added per group with
                     // the current state bracketed, e.g. "  VisualStateGroup CommonStates: Normal,
