@@ -31,6 +31,8 @@ namespace FenraNo.Tests
             var format = new SiCMemberFormat(new Sample(), MemberTypes.All, ", ", new[] { "Items[].X", "A", "Name", "In.X" });
             Assert.Equal("A = 1, Name = \"n\"" + nl + "  In: X = 5" + nl + "  Items[0]: X = 1" + nl + "  Items[1]: X = 2" + nl, format.ToString());
             Assert.Throws<FormatException>(() => new SiCMemberFormat(new Sample(), MemberTypes.All, ", ", new[] { "Nope.X" }).ToString());
+            // With no member list every member is written, and an indexer is left out.
+            Assert.Contains("Count = 2", new SiCMemberFormat(new List<int> { 1, 2 }, MemberTypes.All, ", ", null).ToString());
         }
 
         [Fact]

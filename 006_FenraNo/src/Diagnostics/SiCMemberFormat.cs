@@ -105,8 +105,11 @@ namespace FenraNo.Diagnostics
 								break;
 							case MemberTypes.Property:
 								PropertyInfo pi = (PropertyInfo)mi;
-								name    = pi.Name;
-								value   = pi.GetValue(obj, null);
+								if(pi.GetIndexParameters().Length == 0)
+								{
+									name    = pi.Name;
+									value   = pi.GetValue(obj, null);
+								}
 								break;
 							case MemberTypes.Method:
 								MethodInfo mi1 = (MethodInfo)mi;
