@@ -22,6 +22,7 @@ namespace FenraNo.Tests
             public List<Inner> Items = new List<Inner> { new Inner { X = 1 }, new Inner { X = 2 } };
             public List<Inner> Empty = new List<Inner>();
             public string Hidden = "##ignore##";
+            public List<int> Numbers = new List<int> { 7 };
         }
 
         [Fact]
@@ -45,6 +46,7 @@ namespace FenraNo.Tests
             Assert.DoesNotContain("Empty", text);
             Assert.Contains("Items Item 0: ", text);
             Assert.Contains("Items Item 1: ", text);
+            Assert.DoesNotContain("MaxValue", text);
 
             SiCMessageMemberFormat.AddAdditionalParseType(typeof(Inner));
             try

@@ -163,7 +163,7 @@ namespace FenraNo.Diagnostics
                 foreach (object elem in ienum)
                 {
                     // Each item is rendered with a header holding the list name and the item
-                    // index. Items that have no public fields add only that header.
+                    // index. Items that have no public instance fields add nothing.
                     MemberToStringInternal(sbInter, elem, _join, $"{join}{name} Item {itemNumber}: {_join}", join);
                     itemNumber++;
                 }
@@ -187,8 +187,8 @@ namespace FenraNo.Diagnostics
             if (null == obj) return;
 
             string ownLeader = pre;
-            // GetMembers returns public members only, so private fields are never shown.
-            MemberInfo[] mis = obj.GetType().GetMembers();
+            // Only public instance members are read, so private and static fields are never shown.
+            MemberInfo[] mis = obj.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance);
 
             foreach (MemberInfo mi in mis)
             {
