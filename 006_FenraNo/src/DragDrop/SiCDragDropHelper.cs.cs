@@ -184,7 +184,7 @@ namespace FenraNo.DragDrop
                             // With no list on the sender itself, the list attached to its
                             // DataContext is used. It matches either the sender or the sender's
                             // data item.
-                            _MulipleSelectionList = GetMultipleSelectionList((DependencyObject)((FrameworkElement)sender).DataContext);
+                            _MulipleSelectionList = ((FrameworkElement)sender).DataContext is DependencyObject ? GetMultipleSelectionList((DependencyObject)((FrameworkElement)sender).DataContext) : null;
 
                             if (_MulipleSelectionList != null)
                             {
@@ -193,7 +193,7 @@ namespace FenraNo.DragDrop
 
                                     foreach (object element in _MulipleSelectionList)
                                     {
-                                        if (element.Equals(s) || ((ListViewItem)sender).DataContext.Equals(element))
+                                        if (element.Equals(s) || ((FrameworkElement)sender).DataContext.Equals(element))
                                         {
                                             _adorner = new SiCDefaultDragDropAdorner((UIElement)sender, true);
                                         }
