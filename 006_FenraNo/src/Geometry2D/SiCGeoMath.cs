@@ -16,7 +16,7 @@ namespace FenraNo.Geometry2D
 
             double d = Distance(cp1, cp2);
             double r = cr1 + cr2;
-            if (d > r)
+            if (d > r || d < Math.Abs(cr1 - cr2) || d == 0)
                 return new Point[0];
 
             Point[] plist;
@@ -30,7 +30,7 @@ namespace FenraNo.Geometry2D
                 // Height onto the centre line. Example: d=6 and cr1=cr2=5 give s=8, area
                 // √(8·2·3·3)=12, h=4 and x=3, so the points are (3, ±4).
                 double h = TriangleHeightA(d, cr1, cr2);
-                double x = Math.Sqrt(cr1 * cr1 - h * h);
+                double x = (d * d + cr1 * cr1 - cr2 * cr2) / (2.0 * d);
 
                 plist = new Point[] {
                     new Point(x,  h),
@@ -109,12 +109,12 @@ namespace FenraNo.Geometry2D
                 return TranslateRotateRadTranslate(new Point(), rad, lp1,
                     p1, p2);
             }
-            else if (mn1 >= mn2)
+            else if (mn1 >= mn2 && mn1 <= mp2)
             {
                 return TranslateRotateRadTranslate(new Point(), rad, lp1,
                     p1);
             }
-            else if (mp1 <= mp2)
+            else if (mp1 <= mp2 && mp1 >= mn2)
             {
                 return TranslateRotateRadTranslate(new Point(), rad, lp1,
                     p2);
@@ -132,7 +132,7 @@ namespace FenraNo.Geometry2D
             // where s is the semiperimeter
 
             double ph = ((a) + (b) + (c)) / 2.0;
-            double fh = Math.Sqrt(ph * (ph - (a)) * (ph - (b)) * (ph - (c)));
+            double fh = Math.Sqrt(Math.Max(0, ph * (ph - (a)) * (ph - (b)) * (ph - (c))));
             return (fh * 2.0 / (a));
         }
 
