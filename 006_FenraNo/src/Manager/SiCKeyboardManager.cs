@@ -36,10 +36,14 @@ namespace FenraNo.Manager
             this._pressedKeys = new System.Collections.Generic.List<Key>();
             this._preventForwardingKeys = new System.Collections.Generic.List<Key>();
 
-            // Handlers are attached on Loaded and detached on Unloaded, so nothing is reported
-            // while the element is not in the visual tree.
+            // Handlers are attached on Loaded (or at once if already loaded) and detached on
+            // Unloaded, so nothing is reported while the element is not in the visual tree.
             assignedElement.Loaded += this.AssignedElement_Loaded;
             assignedElement.Unloaded += this.AssignedElement_Unloaded;
+            if (assignedElement.IsLoaded)
+            {
+                this.RegisterEvents(assignedElement);
+            }
         }
         #endregion Constructor
 
