@@ -69,6 +69,7 @@ namespace FenraNo.Markup
                     button.IsEnabledChanged += button_IsEnabledChanged;
                     isMouseOverDescriptor.AddValueChanged( button, button_ValueChanged );
                     isPressedDescriptor.AddValueChanged( button, button_ValueChanged );
+                    UpdateValue();
                 };
                 element.Unloaded += ( sender, args ) =>
                 {
