@@ -109,7 +109,7 @@ namespace FenraNo.Markup
             if (DefaultValue != null)
                 return DefaultValue;
             if (targetType == typeof(string))
-                return System.Convert.ToString(val ?? value ?? key);
+                return System.Convert.ToString((val == DependencyProperty.UnsetValue ? null : val) ?? value ?? key);
             if (value == null)
                 return DependencyProperty.UnsetValue;
             if (targetType.IsInstanceOfType(value))
