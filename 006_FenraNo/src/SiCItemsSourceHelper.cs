@@ -161,7 +161,8 @@ namespace FenraNo
                     }
                     // Otherwise a new name unique to this description is made, e.g. AutoGroup0,
                     // then AutoGroup1. It is stored on the item so later calls reuse it.
-                    s = CreateGroupName();
+                    if (s == null)
+                        s = CreateGroupName();
                     SiCItemsSourceHelper.SetGroupName(element, level, s);
                     return s;
                 }
