@@ -343,8 +343,8 @@ namespace FenraNo
                     // MaxWidth 360.
                     double diffx = bubbleSize.Height - diff;
                     // If the growth uses up the whole height, or the desired width is under 350,
-                    // the factor is 0. MaxWidth is then set to 0 here, because there is no
-                    // positive check as in InvalidateMaxWidth.
+                    // the factor is 0. The result is then 0, and the check below keeps the old
+                    // MaxWidth.
                     if (diffx > 0 && bubbleSize.Width >= minbubbleWidth)
                     {
                         resizeFactor = diffx / this.ActualHeight;
@@ -352,7 +352,7 @@ namespace FenraNo
                     double resizeSize = bubbleSize.Width * resizeFactor;
                     double realResizeSize = Math.Floor(resizeSize);
 
-                    if (realResizeSize != _splitterColumn.MaxWidth)
+                    if (realResizeSize != _splitterColumn.MaxWidth && realResizeSize > 0)
                     {
                         _splitterColumn.MaxWidth = realResizeSize;
                     }
