@@ -19,7 +19,7 @@ namespace FenraNo
         /// <summary>
         /// Legt fest in welche Richtung zu scrollen ist.
         /// </summary>
-        public static readonly DependencyProperty ButtonDirectionPropery = DependencyProperty.Register("ButtonDirection", typeof(SiEButtonDirections), typeof(SiCScrollViewerButtonSmall));
+        public static readonly DependencyProperty ButtonDirectionPropery = DependencyProperty.Register("ButtonDirection", typeof(SiEButtonDirections), typeof(SiCScrollViewerButtonBase));
 
         /// <summary>
         /// Gets or sets the ButtonDirection property.  
