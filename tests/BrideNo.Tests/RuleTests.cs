@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BrideNo;
 using ComponentOwl.BetterListView;
@@ -41,6 +42,16 @@ namespace BrideNo.Tests
                 // Mono's registry gives subkey names in lower case.
                 Assert.Equal("{E7A0AAAA-0000-4000-8000-00000000AAAA}", row.SubItems[2].Text, ignoreCase: true);
             }
+        }
+
+        [Fact]
+        public void ThePackageCacheRootIsNeitherDeletedNorDeletable()
+        {
+            Machine.Reset("cache");
+            string cache = Machine.Root + "/ProgramData\\Package Cache";
+            EvvovikProductManager.DeleteDirectory(cache, true);
+            Assert.True(Directory.Exists(Machine.Root + "/ProgramData/Package Cache"));
+            Assert.False(new EvvovikProductManager().IsNoSystemDirectory(cache));
         }
 
         [Fact]

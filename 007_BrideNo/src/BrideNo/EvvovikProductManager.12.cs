@@ -241,7 +241,7 @@ namespace BrideNo
             foreach (EvvovikProductDefinition productDefinitionItem in EvvovikProductDefinitions)
             {
                 // An empty group or an empty product code means no filter on that field.
-                if (String.IsNullOrEmpty(productgroup) || productgroup.ToUpper() == productDefinitionItem.AppProductName)
+                if (String.IsNullOrEmpty(productgroup) || productgroup.ToUpper() == productDefinitionItem.AppProductName.ToUpper())
                 {
                     if (String.IsNullOrEmpty(productcode) || productcode.ToUpper() == productDefinitionItem.ProductCode)
                     {
@@ -253,13 +253,12 @@ namespace BrideNo
                             {
                                 FindProductByCode(productDefinitionItem.ProductCode);
                             }
-                            // The first matching definition with an empty ItemList ends the whole
-                            // export and returns only this message. Later definitions are not
-                            // exported.
+                            // A matching definition with an empty ItemList is reported and
+                            // skipped; the export goes on with the next definition.
                             if (!productDefinitionItem.ItemList.Any())
                             {
-                                retv = "Nothing to export for: " + productDefinitionItem.AppFullName;
-                                return retv;
+                                retv += "Nothing to export for: " + productDefinitionItem.AppFullName + Environment.NewLine;
+                                continue;
                             }
                             if (String.IsNullOrEmpty(myoutputfilename))
                             {
@@ -312,10 +311,12 @@ namespace BrideNo
                             // ExportEvvovikItemList reads ProductOutputFile to choose its folder,
                             // so this must be set before the call.
                             ProductOutputFile = outputfilename;
-                            ExportEvvovikItemList(productDefinitionItem.AppProductName, productDefinitionItem.ProductCode, productDefinitionItem.ItemList,
-                            productDefinitionItem.AppFullName, productDefinitionItem.BaseFullVersion, productDefinitionItem.BuildVersion, outputfilename);
-                            retv += "Created file: " + outputfilename + Environment.NewLine;
-                            WriteToLogAlways("Created file: " + outputfilename);
+                            if (ExportEvvovikItemList(productDefinitionItem.AppProductName, productDefinitionItem.ProductCode, productDefinitionItem.ItemList,
+                            productDefinitionItem.AppFullName, productDefinitionItem.BaseFullVersion, productDefinitionItem.BuildVersion, outputfilename))
+                            {
+                                retv += "Created file: " + outputfilename + Environment.NewLine;
+                                WriteToLogAlways("Created file: " + outputfilename);
+                            }
                         }
                     }
                 }
@@ -333,8 +334,7 @@ namespace BrideNo
             {
                 string myxmlname = string.Empty;
                 string myxmlfolder = string.Empty;
-                // An empty list is the only case that returns false. After an exception the method
-                // still returns true.
+                // An empty list returns false. After an exception the method also returns false.
                 if (myEvvovikItemList.Count == 0) return false;
                 string myoutputfolder = string.Empty;
                 if (!String.IsNullOrEmpty(ProductOutputFile) && MyDirExists(GetParentFolderPath(ProductOutputFile)))
@@ -464,6 +464,7 @@ namespace BrideNo
             {
                 WriteToLog("Exception in ExportEvvovikItemList for: " + productcode);
                 WriteToLog("Exception message: " + exe.Message);
+                return false;
             }
             return true;
         }
@@ -497,12 +498,11 @@ namespace BrideNo
             }
             else
             {
-                // With no file name and no group, the default name is used, and the group is set
-                // to a fixed company string that the filter below compares against.
+                // With no file name and no group, the default name is used, and the group stays
+                // empty so the filter below keeps every definition.
                 if (String.IsNullOrEmpty(productgroup))
                 {
                     myxmlname = "BrideNo_Productitemlist";
-                    productgroup = "Evvovik Dental Systems GmbH";
                 }
                 else
                 {
@@ -523,7 +523,7 @@ namespace BrideNo
             foreach (EvvovikProductDefinition productDefinitionItem in EvvovikProductDefinitions)
             {
 
-                if (String.IsNullOrEmpty(productgroup) || productgroup.ToUpper() == productDefinitionItem.AppProductName)
+                if (String.IsNullOrEmpty(productgroup) || productgroup.ToUpper() == productDefinitionItem.AppProductName.ToUpper())
                 {
                     // With installedonly, a definition is kept if it has found items or is marked
                     // installed. Otherwise all definitions in the group are written.
@@ -771,7 +771,7 @@ namespace BrideNo
             string tmpwin = TrailingBackslash(Environment.GetEnvironmentVariable("windir"));
             string tmpprogfiles = TrailingBackslash(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).ToUpper());
             string tmpprogfiles86 = TrailingBackslash((Environment.GetEnvironmentVariable("ProgramFiles(x86)") ?? String.Empty).ToUpper());
-            string tmpprogdatafiles = TrailingBackslash((Environment.GetEnvironmentVariable("ProgramData") ?? String.Empty).ToUpper()) + "PACKAGE CACHE";
+            string tmpprogdatafiles = TrailingBackslash(TrailingBackslash((Environment.GetEnvironmentVariable("ProgramData") ?? String.Empty).ToUpper()) + "PACKAGE CACHE");
             string tmpapp = TrailingBackslash(Path.GetTempPath());
 
             // These are exact matches after a trailing backslash is added, so the Windows, Program
