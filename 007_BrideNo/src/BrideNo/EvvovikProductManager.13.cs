@@ -206,7 +206,7 @@ namespace BrideNo
             
             if (path.ToUpper() == EvvovikProductManager._programFiles.ToUpper()) bIsNoSystemDir = false;
             if (path.ToUpper() == EvvovikProductManager._programFilesX86.ToUpper()) bIsNoSystemDir = false;
-            if (path.ToUpper() == EvvovikProductManager._packageCache.ToUpper()) bIsNoSystemDir = false;
+            if (path.ToUpper() == TrailingBackslash(EvvovikProductManager._packageCache).ToUpper()) bIsNoSystemDir = false;
 
             // Drive roots are refused: "C:\" is 3 characters.
             if (path.Length<4) bIsNoSystemDir = false;
