@@ -827,7 +827,7 @@ namespace BrideNo
                     // This instance precedes version. 
                     // Zero: This instance has the same position in the sort order as version.
                     // Greater than zero: This instance follows version, or version is null.
-                    int compareValue = version2.CompareTo(version1);
+                    int compareValue = version1.CompareTo(version2);
                     if (compareValue >= 0)
                         ret = true;
                 }
