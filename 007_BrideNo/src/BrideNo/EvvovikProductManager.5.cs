@@ -826,14 +826,6 @@ namespace BrideNo
                     //
                     installRoot = currentdefinition.InstallRoot;
                 }
-
-				//
-				//	Specify folder to only remove specific application dirs/files
-				//
-                if (string.IsNullOrEmpty(applicationpath) == false)
-                {
-                    applicationpath = currentdefinition.ApplicationPath;
-                }                
 			}
 
 			if (FindInstalledProduct(productcode) > 0)
