@@ -34,6 +34,7 @@ namespace BrideNo
             bool origingoreConnectCenter = IgnoreConnectCenter;
             AddLicenseManager = false;
             IgnoreConnectCenter = false;
+            bool allCreated = true;
 
             try
             {
@@ -93,6 +94,7 @@ namespace BrideNo
                             myProductDefinition1.AppFullName, myProductDefinition1.BaseFullVersion, myProductDefinition1.BuildVersion, backupFolder, myEvvovikItemList1))
                         {
                             WriteToLog("CreateBackups error: failed to CreateBackup for:" + productCode);
+                            allCreated = false;
                         }
                         savedProductCodesList[productCode] = true;
 
@@ -114,7 +116,7 @@ namespace BrideNo
             }
             
             
-            return true;
+            return allCreated;
         }
 
         public bool CreateBackup(string productCode, string backupFolder)
