@@ -242,10 +242,10 @@ namespace BrideNo
         }
 
         /// <summary>
-        /// Keeps a Regkey and drops every later Regkey or Regvalue whose name starts with it, since
-        /// deleting the key covers them. Regvalues not beneath a kept key are always added, and
-        /// only Regkey entries update the trackers. lastsubkey is not reset when ItemBase changes,
-        /// so the prefix test carries across bases.
+        /// Keeps a Regkey and drops every later Regkey or Regvalue whose name equals it or lies
+        /// beneath it, since deleting the key covers them. Regvalues not beneath a kept key are
+        /// always added, and only Regkey entries update the trackers. The test only matches items
+        /// with the same ItemBase as the last kept key.
         /// </summary>
         private int SortItemListByValuename(ref List<EvvovikItem> myEvvovikItemList)
         {
@@ -259,15 +259,16 @@ namespace BrideNo
 
                 string lasttype = string.Empty;
                 string lastsubkey = string.Empty;
+                string lastbase = string.Empty;
                 string lastvaluename = string.Empty;
                 string lastvaluecontent = string.Empty;
                 foreach (EvvovikItem evvovikItem in tempEvvovikItemList)
                 {
-                    if (evvovikItem.ItemType == "Regkey" && !string.IsNullOrEmpty(lastsubkey) && evvovikItem.ItemName.ToUpper().StartsWith(lastsubkey.ToUpper()))
+                    if (evvovikItem.ItemType == "Regkey" && IsUnderRegkey(evvovikItem.ItemBase, evvovikItem.ItemName, lastbase, lastsubkey))
                     {
                         WriteToLog("Duplicate item: " + evvovikItem.ItemName);
                     }
-                    else if (evvovikItem.ItemType == "Regvalue" && !string.IsNullOrEmpty(lastsubkey) && evvovikItem.ItemName.ToUpper().StartsWith(lastsubkey.ToUpper()))
+                    else if (evvovikItem.ItemType == "Regvalue" && IsUnderRegkey(evvovikItem.ItemBase, evvovikItem.ItemName, lastbase, lastsubkey))
                     {
                         // A Regvalue beneath the last key is never added, whatever this test
                         // decides. The test only selects whether a log line is written.
@@ -284,6 +285,7 @@ namespace BrideNo
                             WriteToLog("Adding Regkey item: " + evvovikItem.ItemName);
                             lasttype = evvovikItem.ItemType;
                             lastsubkey = evvovikItem.ItemName;
+                            lastbase = evvovikItem.ItemBase;
                             lastvaluename = evvovikItem.ItemValueName;
                             lastvaluecontent = evvovikItem.ItemValueContent;
                         }
@@ -298,6 +300,17 @@ namespace BrideNo
                 return evvovikItemList.Count;
             }
             return 0;
+        }
+
+        private static bool IsUnderRegkey(string itemBase, string itemName, string keyBase, string keyName)
+        {
+            if (string.IsNullOrEmpty(keyName) || !string.Equals(itemBase, keyBase, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            string key = keyName.TrimEnd('\\').ToUpper();
+            string name = itemName.TrimEnd('\\').ToUpper();
+            return name == key || name.StartsWith(key + "\\");
         }
 
         #endregion Sort
