@@ -62,6 +62,7 @@ namespace ConnectCenter.Launcher.Wpf
             catch (Exception ex)
             {
                 Log.Log.Error("Unhandled exeption: " + ex);
+                Shutdown(1);
             }
         }
 
