@@ -16,7 +16,7 @@ namespace BrideNo
         public string InstallRoot { get; set; }
 
         public bool AddDriverItems { get; set; }
-        public bool NoOtherEvvovikApps { get; set; } // BAA975-1267. flag to indicate no other evvovik apps installed (besides evvovik health)
+        public bool NoOtherEvvovikApps { get; set; } // flag to indicate no other evvovik apps installed (besides evvovik health)
 
         /// <summary>
         /// Ref values are seeded from the product definition, then refined from the uninstall key,
@@ -403,7 +403,7 @@ namespace BrideNo
                 }
                 if (prevAppFullName.ToUpper().Contains(prevBuildVersion.ToUpper()))
                 {
-                    //BAA741-1310 - funky version number on auto installed application
+                    //funky version number on auto installed application
                     string versiondetail = prevAppFullName.Substring((prevAppFullName.LastIndexOf(prevBuildVersion) + prevBuildVersion.Length));
                     if (!SSItem.AppDirName.ToUpper().Contains(versiondetail.ToUpper()))
                     {
@@ -435,12 +435,11 @@ namespace BrideNo
                 {
                     SSItem.InstallRoot = prevInstallRoot;
                 }
-                //BAA745-1310 Elite Health and Evvovik Health are installed in the CAD/CAM directory
+                //Elite Health and Evvovik Health are installed in the CAD/CAM directory
                 if (SSItem.AppType != "App" && !String.IsNullOrEmpty(SSItem.InstallRoot) && String.IsNullOrEmpty(SSItem.ApplicationPath))
                 {
                     SSItem.ApplicationPath = SSItem.InstallRoot;
                 }
-                // BAA965-1298
                 else if (!String.IsNullOrEmpty(prevApplicationPath))
                 {
                     SSItem.ApplicationPath = prevApplicationPath;
@@ -550,7 +549,7 @@ namespace BrideNo
             {
                 DirectoryInfo finfo = new DirectoryInfo(applicationpath);
                 String installdirname = SCUtils.TrailingBackslash(finfo.Name);
-                //BAA975-1267.  also checking for all applications here - not just "CADCAM" apps.
+                //also checking for all applications here - not just "CADCAM" apps.
                 if (!FindOtherAppsInFolder(appparentdir, installdirname, productname))
                 {
                     WriteToLog("No other apps found, deleting data folders in: " + appparentdir);
