@@ -1,5 +1,5 @@
 // Stands in for the effects renderer of another product (namespaces SiEffects and
-// SiEffects.Behavior; FenraNo's SiCToolTip named the same types PritaTia.Behavior). A plain
+// SiEffects.Behavior). A plain
 // stand-in: the effect layers draw their sources through visual brushes, the crystal blur uses
 // WPF's BlurEffect.
 using System.Reflection;
