@@ -18,7 +18,7 @@ namespace msclr.interop {
 			// A null pointer means nothing was allocated or it was already freed. This makes
 			// repeated calls, such as Dispose followed by the finalizer, do nothing.
 			if (native != null) {
-				Module1.kxj(native, 1u);
+				Module1.DeleteShadeColorInfo(native, 1u);
 				// Clearing the pointer after the release prevents a second free of the same block.
 				toPtr = null;
 			}
@@ -67,7 +67,7 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qdr();
+					FreeNative();
 				} finally {
 					// This runs even if the native release throws, so the context is never leaked
 					// by a failed free.
@@ -76,7 +76,7 @@ namespace msclr.interop {
 			} else {
 				// The finalizer path leaves the managed context alone and releases only the native
 				// record.
-				qdr();
+				FreeNative();
 			}
 		}
 
@@ -100,9 +100,9 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSRecentFileInfo* native = toPtr;
 			if (native != null) {
-				// kdj is called on the object before delete frees its memory. The order matters:
+				// DestroyRecentFileInfo is called on the object before delete frees its memory. The order matters:
 				// calling it after delete would pass a pointer to released memory.
-				Module1.kdj(native);
+				Module1.DestroyRecentFileInfo(native);
 				Module1.delete(native);
 				// After this, a later Dispose or finalizer sees null and skips the release.
 				toPtr = null;
@@ -140,12 +140,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qdv();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qdv();
+				FreeNative();
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace msclr.interop {
 
 	/// <summary>
 	/// Holds the native copy of a tooth selector item and its conversion context. The release order
-	/// matches RecentFileInfoHandle: kdk first, then delete, then the pointer is cleared.
+	/// matches RecentFileInfoHandle: DestroyToothSelectorItemInfo first, then delete, then the pointer is cleared.
 	/// </summary>
 	internal class ToothSelectorItemHandle : context_node_base, IDisposable {
 		private unsafe SiSToothSelectorItemInfo* toPtr;
@@ -171,7 +171,7 @@ namespace msclr.interop {
 			SiSToothSelectorItemInfo* native = toPtr;
 			if (native != null) {
 				// This must run before delete, while the object's memory is still valid.
-				Module1.kdk(native);
+				Module1.DestroyToothSelectorItemInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -208,12 +208,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qdz();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qdz();
+				FreeNative();
 			}
 		}
 
@@ -239,12 +239,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qeb();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qeb();
+				FreeNative();
 			}
 		}
 
@@ -266,12 +266,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qed();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qed();
+				FreeNative();
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a config language info object. kcq runs on the object before delete
+	/// Holds the native copy of a config language info object. DestroyConfigLanguageInfo runs on the object before delete
 	/// releases it.
 	/// </summary>
 	internal class ConfigLanguageHandle : context_node_base, IDisposable {
@@ -296,7 +296,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSConfigLanguageInfo* native = toPtr;
 			if (native != null) {
-				Module1.kcq(native);
+				Module1.DestroyConfigLanguageInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -333,12 +333,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qeh();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qeh();
+				FreeNative();
 			}
 		}
 
@@ -360,12 +360,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qej();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qej();
+				FreeNative();
 			}
 		}
 
@@ -380,7 +380,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a stack job info object. kbv runs before delete, and the pointer is
+	/// Holds the native copy of a stack job info object. DestroyStackJobInfo runs before delete, and the pointer is
 	/// cleared so that no second free is possible.
 	/// </summary>
 	internal class StackJobHandle : context_node_base, IDisposable {
@@ -390,7 +390,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSStackJobInfo* native = toPtr;
 			if (native != null) {
-				Module1.kbv(native);
+				Module1.DestroyStackJobInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -427,12 +427,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qen();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qen();
+				FreeNative();
 			}
 		}
 
@@ -447,7 +447,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a stack legend info object. kdl runs before delete.
+	/// Holds the native copy of a stack legend info object. DestroyStackLegendInfo runs before delete.
 	/// </summary>
 	internal class StackLegendHandle : context_node_base, IDisposable {
 		private unsafe SiSStackLegendInfo* toPtr;
@@ -456,7 +456,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSStackLegendInfo* native = toPtr;
 			if (native != null) {
-				Module1.kdl(native);
+				Module1.DestroyStackLegendInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -493,12 +493,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qer();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qer();
+				FreeNative();
 			}
 		}
 
@@ -513,7 +513,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a model generation legend info object. kdm runs before delete.
+	/// Holds the native copy of a model generation legend info object. DestroyModelGenLegendInfo runs before delete.
 	/// </summary>
 	internal class ModelGenLegendHandle : context_node_base, IDisposable {
 		private unsafe SiSModelGenLegendInfo* toPtr;
@@ -522,7 +522,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSModelGenLegendInfo* native = toPtr;
 			if (native != null) {
-				Module1.kdm(native);
+				Module1.DestroyModelGenLegendInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -559,12 +559,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qev();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qev();
+				FreeNative();
 			}
 		}
 
@@ -590,12 +590,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qex();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qex();
+				FreeNative();
 			}
 		}
 
@@ -617,12 +617,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qez();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qez();
+				FreeNative();
 			}
 		}
 
@@ -649,12 +649,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfb();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfb();
+				FreeNative();
 			}
 		}
 
@@ -676,12 +676,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfd();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfd();
+				FreeNative();
 			}
 		}
 
@@ -697,7 +697,7 @@ namespace msclr.interop {
 
 	/// <summary>
 	/// Holds a native dock icon presenter. Like the shade colour holder, it is released by a single
-	/// kyf call with 1u, not by a separate call followed by delete.
+	/// DeleteDockIconPresenter call with 1u, not by a separate call followed by delete.
 	/// </summary>
 	internal class DockIconPresenterHandle : context_node_base, IDisposable {
 		private unsafe SiSDockIconPresenter* toPtr;
@@ -708,7 +708,7 @@ namespace msclr.interop {
 			if (native != null) {
 				// This one call takes the place of the two-step release used by other holders. Do
 				// not add a delete after it.
-				Module1.kyf(native, 1u);
+				Module1.DeleteDockIconPresenter(native, 1u);
 				toPtr = null;
 			}
 		}
@@ -744,12 +744,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfh();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfh();
+				FreeNative();
 			}
 		}
 
@@ -775,12 +775,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfj();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfj();
+				FreeNative();
 			}
 		}
 
@@ -802,12 +802,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfl();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfl();
+				FreeNative();
 			}
 		}
 
@@ -822,7 +822,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a CCT camera config object. kcn runs before delete.
+	/// Holds the native copy of a CCT camera config object. DestroyConfigCCTCamInfo runs before delete.
 	/// </summary>
 	internal class CctCamConfigHandle : context_node_base, IDisposable {
 		private unsafe SiSConfigCCTCamInfo* toPtr;
@@ -831,7 +831,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSConfigCCTCamInfo* native = toPtr;
 			if (native != null) {
-				Module1.kcn(native);
+				Module1.DestroyConfigCCTCamInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -868,12 +868,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfp();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfp();
+				FreeNative();
 			}
 		}
 
@@ -888,7 +888,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a machine info object. kej runs before delete.
+	/// Holds the native copy of a machine info object. DestroyMachineInfo runs before delete.
 	/// </summary>
 	internal class MachineInfoHandle : context_node_base, IDisposable {
 		private unsafe SiSMachineInfo* toPtr;
@@ -897,7 +897,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSMachineInfo* native = toPtr;
 			if (native != null) {
-				Module1.kej(native);
+				Module1.DestroyMachineInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -934,12 +934,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qft();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qft();
+				FreeNative();
 			}
 		}
 
@@ -954,7 +954,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a machine property list item. kei runs before delete.
+	/// Holds the native copy of a machine property list item. DestroyMachinePropertyListItemInfo runs before delete.
 	/// </summary>
 	internal class MachinePropertyListItemHandle : context_node_base, IDisposable {
 		private unsafe SiSMachinePropertyListItemInfo* toPtr;
@@ -963,7 +963,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSMachinePropertyListItemInfo* native = toPtr;
 			if (native != null) {
-				Module1.kei(native);
+				Module1.DestroyMachinePropertyListItemInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -1000,12 +1000,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qfx();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qfx();
+				FreeNative();
 			}
 		}
 
@@ -1020,7 +1020,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a machine property info object. kek runs before delete.
+	/// Holds the native copy of a machine property info object. DestroyMachinePropertyInfo runs before delete.
 	/// </summary>
 	internal class MachinePropertyHandle : context_node_base, IDisposable {
 		private unsafe SiSMachinePropertyInfo* toPtr;
@@ -1029,7 +1029,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSMachinePropertyInfo* native = toPtr;
 			if (native != null) {
-				Module1.kek(native);
+				Module1.DestroyMachinePropertyInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -1066,12 +1066,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qgb();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qgb();
+				FreeNative();
 			}
 		}
 
@@ -1086,7 +1086,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a generic machines config object. kck runs before delete.
+	/// Holds the native copy of a generic machines config object. DestroyConfigGenericMachinesInfo runs before delete.
 	/// </summary>
 	internal class GenericMachinesConfigHandle : context_node_base, IDisposable {
 		private unsafe SiSConfigGenericMachinesInfo* toPtr;
@@ -1095,7 +1095,7 @@ namespace msclr.interop {
 		private unsafe void FreeNative() {
 			SiSConfigGenericMachinesInfo* native = toPtr;
 			if (native != null) {
-				Module1.kck(native);
+				Module1.DestroyConfigGenericMachinesInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -1132,12 +1132,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qgf();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qgf();
+				FreeNative();
 			}
 		}
 
@@ -1152,7 +1152,7 @@ namespace msclr.interop {
 	}
 
 	/// <summary>
-	/// Holds the native copy of a feature point info object. kdq runs before delete.
+	/// Holds the native copy of a feature point info object. DestroyFeaturePointInfo runs before delete.
 	/// </summary>
 	internal class FeaturePointHandle : context_node_base, IDisposable {
 		private unsafe SiSFeaturePointInfo* toPtr;
@@ -1163,7 +1163,7 @@ namespace msclr.interop {
 			if (native != null) {
 				// This must run while the object's memory is still valid, so it comes before
 				// delete.
-				Module1.kdq(native);
+				Module1.DestroyFeaturePointInfo(native);
 				Module1.delete(native);
 				toPtr = null;
 			}
@@ -1200,12 +1200,12 @@ namespace msclr.interop {
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					qgj();
+					FreeNative();
 				} finally {
 					context.Dispose();
 				}
 			} else {
-				qgj();
+				FreeNative();
 			}
 		}
 

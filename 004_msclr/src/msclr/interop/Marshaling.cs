@@ -8,7 +8,7 @@ namespace msclr.interop
 internal partial class GenericNativeHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Native record owned by this object. Both Dispose branches call pxv, so it is released on an
+  /// Native record owned by this object. Both Dispose branches call FreeNative, so it is released on an
   /// explicit Dispose and on the finalizer path alike.
   /// </summary>
   private unsafe NativeBuffer *toPtr;
@@ -34,7 +34,7 @@ internal partial class GenericNativeHandle : context_node_base , IDisposable
       {
         // Runs inside try so that the context is disposed in finally even if the native release
         // throws.
-        pxv ();
+        FreeNative ();
       }
       finally
       {
@@ -45,7 +45,7 @@ internal partial class GenericNativeHandle : context_node_base , IDisposable
     {
       // Finalizer path: only the native record is released. Managed fields are left alone because
       // their own finalizers may already have run.
-      pxv ();
+      FreeNative ();
     }
   }
   /// <summary>
@@ -63,7 +63,7 @@ internal partial class GenericNativeHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSRestorationElementSelectorInfo. Its contents are released by kcu and its memory by
+/// Owns one SiSRestorationElementSelectorInfo. Its contents are released by DestroyRestorationElementSelectorInfo and its memory by
 /// delete.
 /// </summary>
 internal class ElementSelectorInfoHandle : context_node_base , IDisposable
@@ -85,10 +85,10 @@ internal class ElementSelectorInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       // Must run before delete, because it works on the record's contents. Reversing the order
-      // would hand freed memory to kcu.
-      Module1.kcu ( valueToDelete );
+      // would hand freed memory to DestroyRestorationElementSelectorInfo.
+      Module1.DestroyRestorationElementSelectorInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
-      // Cleared only after both calls return. If kcu or delete throws, toPtr still points at the
+      // Cleared only after both calls return. If DestroyRestorationElementSelectorInfo or delete throws, toPtr still points at the
       // record.
       toPtr = null;
     }
@@ -124,7 +124,7 @@ internal class ElementSelectorInfoHandle : context_node_base , IDisposable
 internal partial class OpaqueNativeHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pxz on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe ScratchBuffer *toPtr;
   private readonly marshal_context context;
@@ -136,7 +136,7 @@ internal partial class OpaqueNativeHandle : context_node_base , IDisposable
     {
       try
       {
-        pxz ();
+        FreeNative ();
       }
       finally
       {
@@ -145,7 +145,7 @@ internal partial class OpaqueNativeHandle : context_node_base , IDisposable
     }
     else
     {
-      pxz ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -156,7 +156,7 @@ internal partial class OpaqueNativeHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSMaterial. hxd releases its contents before delete frees the memory, and a cleared
+/// Owns one SiSMaterial. DestroyMaterial releases its contents before delete frees the memory, and a cleared
 /// toPtr makes repeated calls do nothing.
 /// </summary>
 internal class MaterialInfoHandle : context_node_base , IDisposable
@@ -172,7 +172,7 @@ internal class MaterialInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       // Order matters: the contents go before the record itself.
-      Module1.hxd ( valueToDelete );
+      Module1.DestroyMaterial ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -206,7 +206,7 @@ internal class MaterialInfoHandle : context_node_base , IDisposable
 internal partial class BufferNativeHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyd on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe VertexBuffer *toPtr;
   private readonly marshal_context context;
@@ -218,7 +218,7 @@ internal partial class BufferNativeHandle : context_node_base , IDisposable
     {
       try
       {
-        pyd ();
+        FreeNative ();
       }
       finally
       {
@@ -227,7 +227,7 @@ internal partial class BufferNativeHandle : context_node_base , IDisposable
     }
     else
     {
-      pyd ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -240,7 +240,7 @@ internal partial class BufferNativeHandle : context_node_base , IDisposable
 internal partial class MillModeInfoHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyf on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe SiSMillModeInfo *toPtr;
   private readonly marshal_context context;
@@ -252,7 +252,7 @@ internal partial class MillModeInfoHandle : context_node_base , IDisposable
     {
       try
       {
-        pyf ();
+        FreeNative ();
       }
       finally
       {
@@ -261,7 +261,7 @@ internal partial class MillModeInfoHandle : context_node_base , IDisposable
     }
     else
     {
-      pyf ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -274,7 +274,7 @@ internal partial class MillModeInfoHandle : context_node_base , IDisposable
 internal partial class NativeBlockHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyh on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe ExtentBlock *toPtr;
   private readonly marshal_context context;
@@ -286,7 +286,7 @@ internal partial class NativeBlockHandle : context_node_base , IDisposable
     {
       try
       {
-        pyh ();
+        FreeNative ();
       }
       finally
       {
@@ -295,7 +295,7 @@ internal partial class NativeBlockHandle : context_node_base , IDisposable
     }
     else
     {
-      pyh ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -306,7 +306,7 @@ internal partial class NativeBlockHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSMillOptionsInfo. kcg runs before delete, and a cleared toPtr makes a second release
+/// Owns one SiSMillOptionsInfo. DestroyMillOptionsInfo runs before delete, and a cleared toPtr makes a second release
 /// do nothing.
 /// </summary>
 internal class MillOptionsInfoHandle : context_node_base , IDisposable
@@ -321,7 +321,7 @@ internal class MillOptionsInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kcg ( valueToDelete );
+      Module1.DestroyMillOptionsInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -355,7 +355,7 @@ internal class MillOptionsInfoHandle : context_node_base , IDisposable
 internal partial class NativeRecordHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyl on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe CounterBlock *toPtr;
   private readonly marshal_context context;
@@ -367,7 +367,7 @@ internal partial class NativeRecordHandle : context_node_base , IDisposable
     {
       try
       {
-        pyl ();
+        FreeNative ();
       }
       finally
       {
@@ -376,7 +376,7 @@ internal partial class NativeRecordHandle : context_node_base , IDisposable
     }
     else
     {
-      pyl ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -389,7 +389,7 @@ internal partial class NativeRecordHandle : context_node_base , IDisposable
 internal partial class NativeIndexHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyn on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe IndexBlock *toPtr;
   private readonly marshal_context context;
@@ -401,7 +401,7 @@ internal partial class NativeIndexHandle : context_node_base , IDisposable
     {
       try
       {
-        pyn ();
+        FreeNative ();
       }
       finally
       {
@@ -410,7 +410,7 @@ internal partial class NativeIndexHandle : context_node_base , IDisposable
     }
     else
     {
-      pyn ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -423,7 +423,7 @@ internal partial class NativeIndexHandle : context_node_base , IDisposable
 internal partial class RestorationTypeInfoHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyp on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe SiSRestorationTypeInfo *toPtr;
   private readonly marshal_context context;
@@ -435,7 +435,7 @@ internal partial class RestorationTypeInfoHandle : context_node_base , IDisposab
     {
       try
       {
-        pyp ();
+        FreeNative ();
       }
       finally
       {
@@ -444,7 +444,7 @@ internal partial class RestorationTypeInfoHandle : context_node_base , IDisposab
     }
     else
     {
-      pyp ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -457,7 +457,7 @@ internal partial class RestorationTypeInfoHandle : context_node_base , IDisposab
 internal partial class NativeSlotHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyr on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe OutputBlock *toPtr;
   private readonly marshal_context context;
@@ -469,7 +469,7 @@ internal partial class NativeSlotHandle : context_node_base , IDisposable
     {
       try
       {
-        pyr ();
+        FreeNative ();
       }
       finally
       {
@@ -478,7 +478,7 @@ internal partial class NativeSlotHandle : context_node_base , IDisposable
     }
     else
     {
-      pyr ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -489,7 +489,7 @@ internal partial class NativeSlotHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSThumbnailInfo. htz runs before delete, and a cleared toPtr makes a second release do
+/// Owns one SiSThumbnailInfo. DestroyThumbnailInfo runs before delete, and a cleared toPtr makes a second release do
 /// nothing.
 /// </summary>
 internal class ThumbnailInfoHandle : context_node_base , IDisposable
@@ -504,7 +504,7 @@ internal class ThumbnailInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.htz ( valueToDelete );
+      Module1.DestroyThumbnailInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -538,7 +538,7 @@ internal class ThumbnailInfoHandle : context_node_base , IDisposable
 internal partial class NativeCellHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyv on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe StreamBlock *toPtr;
   private readonly marshal_context context;
@@ -550,7 +550,7 @@ internal partial class NativeCellHandle : context_node_base , IDisposable
     {
       try
       {
-        pyv ();
+        FreeNative ();
       }
       finally
       {
@@ -559,7 +559,7 @@ internal partial class NativeCellHandle : context_node_base , IDisposable
     }
     else
     {
-      pyv ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -572,7 +572,7 @@ internal partial class NativeCellHandle : context_node_base , IDisposable
 internal partial class ToothInfoHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyx on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe SiSToothInfo *toPtr;
   private readonly marshal_context context;
@@ -584,7 +584,7 @@ internal partial class ToothInfoHandle : context_node_base , IDisposable
     {
       try
       {
-        pyx ();
+        FreeNative ();
       }
       finally
       {
@@ -593,7 +593,7 @@ internal partial class ToothInfoHandle : context_node_base , IDisposable
     }
     else
     {
-      pyx ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -606,7 +606,7 @@ internal partial class ToothInfoHandle : context_node_base , IDisposable
 internal partial class NativeTokenHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pyz on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe DescriptorBlock *toPtr;
   private readonly marshal_context context;
@@ -618,7 +618,7 @@ internal partial class NativeTokenHandle : context_node_base , IDisposable
     {
       try
       {
-        pyz ();
+        FreeNative ();
       }
       finally
       {
@@ -627,7 +627,7 @@ internal partial class NativeTokenHandle : context_node_base , IDisposable
     }
     else
     {
-      pyz ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -638,8 +638,8 @@ internal partial class NativeTokenHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSToolAidItemInfo. hvu runs before delete. ToolAidAdminItemInfoHandle uses the same
-/// hvu call.
+/// Owns one SiSToolAidItemInfo. DestroyToolAidItemInfo runs before delete. ToolAidAdminItemInfoHandle uses the same
+/// DestroyToolAidItemInfo call.
 /// </summary>
 internal class ToolAidItemInfoHandle : context_node_base , IDisposable
 {
@@ -653,7 +653,7 @@ internal class ToolAidItemInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.hvu ( valueToDelete );
+      Module1.DestroyToolAidItemInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -687,7 +687,7 @@ internal class ToolAidItemInfoHandle : context_node_base , IDisposable
 internal partial class NativeProbeHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzd on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe WorkItem *toPtr;
   private readonly marshal_context context;
@@ -699,7 +699,7 @@ internal partial class NativeProbeHandle : context_node_base , IDisposable
     {
       try
       {
-        pzd ();
+        FreeNative ();
       }
       finally
       {
@@ -708,7 +708,7 @@ internal partial class NativeProbeHandle : context_node_base , IDisposable
     }
     else
     {
-      pzd ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -719,7 +719,7 @@ internal partial class NativeProbeHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSBagelItemInfo. kbt runs before delete, and a cleared toPtr makes a second release do
+/// Owns one SiSBagelItemInfo. DestroyBagelItemInfo runs before delete, and a cleared toPtr makes a second release do
 /// nothing.
 /// </summary>
 internal class BagelItemInfoHandle : context_node_base , IDisposable
@@ -734,7 +734,7 @@ internal class BagelItemInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kbt ( valueToDelete );
+      Module1.DestroyBagelItemInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -768,7 +768,7 @@ internal class BagelItemInfoHandle : context_node_base , IDisposable
 internal partial class NativeUnitHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzh on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe QueueNode *toPtr;
   private readonly marshal_context context;
@@ -780,7 +780,7 @@ internal partial class NativeUnitHandle : context_node_base , IDisposable
     {
       try
       {
-        pzh ();
+        FreeNative ();
       }
       finally
       {
@@ -789,7 +789,7 @@ internal partial class NativeUnitHandle : context_node_base , IDisposable
     }
     else
     {
-      pzh ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -800,7 +800,7 @@ internal partial class NativeUnitHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSToolAidAdminItemInfo but releases its contents with hvu, the same call
+/// Owns one SiSToolAidAdminItemInfo but releases its contents with DestroyToolAidItemInfo, the same call
 /// ToolAidItemInfoHandle uses.
 /// </summary>
 internal class ToolAidAdminItemInfoHandle : context_node_base , IDisposable
@@ -818,7 +818,7 @@ internal class ToolAidAdminItemInfoHandle : context_node_base , IDisposable
       // The cast passes the admin record where an SiSToolAidItemInfo is expected. This is correct
       // only while the admin record begins with that layout. Any change to either type has to keep
       // the two in step.
-      Module1.hvu ( ( SiSToolAidItemInfo * ) ( valueToDelete ) );
+      Module1.DestroyToolAidItemInfo ( ( SiSToolAidItemInfo * ) ( valueToDelete ) );
       // delete still receives the original admin pointer, so the whole record is freed, not just
       // the part seen through the cast.
       Module1.delete ( ( void * ) valueToDelete );
@@ -854,7 +854,7 @@ internal class ToolAidAdminItemInfoHandle : context_node_base , IDisposable
 internal partial class NativeChannelHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzl on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe ChannelBlock *toPtr;
   private readonly marshal_context context;
@@ -866,7 +866,7 @@ internal partial class NativeChannelHandle : context_node_base , IDisposable
     {
       try
       {
-        pzl ();
+        FreeNative ();
       }
       finally
       {
@@ -875,7 +875,7 @@ internal partial class NativeChannelHandle : context_node_base , IDisposable
     }
     else
     {
-      pzl ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -900,9 +900,9 @@ internal class AcqAreaInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       ptrToDelete = toPtr;
-      // No delete follows. kvb with 1u is the only release step, and toPtr is cleared right after
+      // No delete follows. DeleteAcqAreaInfo with 1u is the only release step, and toPtr is cleared right after
       // it. Adding a delete here would release the record a second time.
-      Module1.kvb ( ptrToDelete, 1u );
+      Module1.DeleteAcqAreaInfo ( ptrToDelete, 1u );
       toPtr = null;
     }
   }
@@ -935,7 +935,7 @@ internal class AcqAreaInfoHandle : context_node_base , IDisposable
 internal partial class NativeFrameHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzp on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe GroupBlock *toPtr;
   private readonly marshal_context context;
@@ -947,7 +947,7 @@ internal partial class NativeFrameHandle : context_node_base , IDisposable
     {
       try
       {
-        pzp ();
+        FreeNative ();
       }
       finally
       {
@@ -956,7 +956,7 @@ internal partial class NativeFrameHandle : context_node_base , IDisposable
     }
     else
     {
-      pzp ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -967,7 +967,7 @@ internal partial class NativeFrameHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSConfigOptionInfo. kcj runs before delete, and a cleared toPtr makes a second release
+/// Owns one SiSConfigOptionInfo. DestroyConfigOptionInfo runs before delete, and a cleared toPtr makes a second release
 /// do nothing.
 /// </summary>
 internal class ConfigOptionInfoHandle : context_node_base , IDisposable
@@ -982,7 +982,7 @@ internal class ConfigOptionInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kcj ( valueToDelete );
+      Module1.DestroyConfigOptionInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -1016,7 +1016,7 @@ internal class ConfigOptionInfoHandle : context_node_base , IDisposable
 internal partial class NativeProfileHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzt on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe MemoryBlock *toPtr;
   private readonly marshal_context context;
@@ -1028,7 +1028,7 @@ internal partial class NativeProfileHandle : context_node_base , IDisposable
     {
       try
       {
-        pzt ();
+        FreeNative ();
       }
       finally
       {
@@ -1037,7 +1037,7 @@ internal partial class NativeProfileHandle : context_node_base , IDisposable
     }
     else
     {
-      pzt ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1048,7 +1048,7 @@ internal partial class NativeProfileHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSAcqLiveViewOptionInfo. kct runs before delete, and a cleared toPtr makes a second
+/// Owns one SiSAcqLiveViewOptionInfo. DestroyAcqLiveViewOptionInfo runs before delete, and a cleared toPtr makes a second
 /// release do nothing.
 /// </summary>
 internal class AcqLiveViewOptionInfoHandle : context_node_base , IDisposable
@@ -1063,7 +1063,7 @@ internal class AcqLiveViewOptionInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kct ( valueToDelete );
+      Module1.DestroyAcqLiveViewOptionInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -1097,7 +1097,7 @@ internal class AcqLiveViewOptionInfoHandle : context_node_base , IDisposable
 internal partial class NativeSpanHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through pzx on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe ReaderBlock *toPtr;
   private readonly marshal_context context;
@@ -1109,7 +1109,7 @@ internal partial class NativeSpanHandle : context_node_base , IDisposable
     {
       try
       {
-        pzx ();
+        FreeNative ();
       }
       finally
       {
@@ -1118,7 +1118,7 @@ internal partial class NativeSpanHandle : context_node_base , IDisposable
     }
     else
     {
-      pzx ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1129,7 +1129,7 @@ internal partial class NativeSpanHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSConfigBlueCamInfo. kcl runs before delete, and a cleared toPtr makes a second
+/// Owns one SiSConfigBlueCamInfo. DestroyConfigBlueCamInfo runs before delete, and a cleared toPtr makes a second
 /// release do nothing.
 /// </summary>
 internal class ConfigBlueCamInfoHandle : context_node_base , IDisposable
@@ -1144,7 +1144,7 @@ internal class ConfigBlueCamInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kcl ( valueToDelete );
+      Module1.DestroyConfigBlueCamInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -1178,7 +1178,7 @@ internal class ConfigBlueCamInfoHandle : context_node_base , IDisposable
 internal partial class NativeGroupHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through qab on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe SessionBlock *toPtr;
   private readonly marshal_context context;
@@ -1190,7 +1190,7 @@ internal partial class NativeGroupHandle : context_node_base , IDisposable
     {
       try
       {
-        qab ();
+        FreeNative ();
       }
       finally
       {
@@ -1199,7 +1199,7 @@ internal partial class NativeGroupHandle : context_node_base , IDisposable
     }
     else
     {
-      qab ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1210,7 +1210,7 @@ internal partial class NativeGroupHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSSidePanelItemInfo. kce runs before delete, and a cleared toPtr makes a second
+/// Owns one SiSSidePanelItemInfo. DestroySidePanelItemInfo runs before delete, and a cleared toPtr makes a second
 /// release do nothing.
 /// </summary>
 internal class SidePanelItemInfoHandle : context_node_base , IDisposable
@@ -1225,7 +1225,7 @@ internal class SidePanelItemInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kce ( valueToDelete );
+      Module1.DestroySidePanelItemInfo ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -1259,7 +1259,7 @@ internal class SidePanelItemInfoHandle : context_node_base , IDisposable
 internal partial class NativeLinkHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through qaf on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe FrameBlock *toPtr;
   private readonly marshal_context context;
@@ -1271,7 +1271,7 @@ internal partial class NativeLinkHandle : context_node_base , IDisposable
     {
       try
       {
-        qaf ();
+        FreeNative ();
       }
       finally
       {
@@ -1280,7 +1280,7 @@ internal partial class NativeLinkHandle : context_node_base , IDisposable
     }
     else
     {
-      qaf ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1293,7 +1293,7 @@ internal partial class NativeLinkHandle : context_node_base , IDisposable
 internal partial class NativeStackHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through qah on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe ViewBlock *toPtr;
   private readonly marshal_context context;
@@ -1305,7 +1305,7 @@ internal partial class NativeStackHandle : context_node_base , IDisposable
     {
       try
       {
-        qah ();
+        FreeNative ();
       }
       finally
       {
@@ -1314,7 +1314,7 @@ internal partial class NativeStackHandle : context_node_base , IDisposable
     }
     else
     {
-      qah ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1325,7 +1325,7 @@ internal partial class NativeStackHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSConfigInEosBlueInfo. kcm runs before delete, and a cleared toPtr makes a second
+/// Owns one SiSConfigInEosBlueInfo. DestroyConfigInEosBlueInfo runs before delete, and a cleared toPtr makes a second
 /// release do nothing.
 /// </summary>
 internal class ConfigInEosBlueInfoHandle : context_node_base , IDisposable
@@ -1340,7 +1340,7 @@ internal class ConfigInEosBlueInfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       ptrToDelete = toPtr;
-      Module1.kcm ( ptrToDelete );
+      Module1.DestroyConfigInEosBlueInfo ( ptrToDelete );
       Module1.delete ( ( void * ) ptrToDelete );
       toPtr = null;
     }
@@ -1374,7 +1374,7 @@ internal class ConfigInEosBlueInfoHandle : context_node_base , IDisposable
 internal partial class NativeQueueHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through qal on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe VolumeBlock *toPtr;
   private readonly marshal_context context;
@@ -1386,7 +1386,7 @@ internal partial class NativeQueueHandle : context_node_base , IDisposable
     {
       try
       {
-        qal ();
+        FreeNative ();
       }
       finally
       {
@@ -1395,7 +1395,7 @@ internal partial class NativeQueueHandle : context_node_base , IDisposable
     }
     else
     {
-      qal ();
+      FreeNative ();
     }
   }
   public void Dispose ()
@@ -1406,7 +1406,7 @@ internal partial class NativeQueueHandle : context_node_base , IDisposable
 }
 
 /// <summary>
-/// Owns one SiSConfigInEos2Info. kco runs before delete, and a cleared toPtr makes a second release
+/// Owns one SiSConfigInEos2Info. DestroyConfigInEos2Info runs before delete, and a cleared toPtr makes a second release
 /// do nothing.
 /// </summary>
 internal class ConfigInEos2InfoHandle : context_node_base , IDisposable
@@ -1421,7 +1421,7 @@ internal class ConfigInEos2InfoHandle : context_node_base , IDisposable
     if ( toPtr != null )
     {
       valueToDelete = toPtr;
-      Module1.kco ( valueToDelete );
+      Module1.DestroyConfigInEos2Info ( valueToDelete );
       Module1.delete ( ( void * ) valueToDelete );
       toPtr = null;
     }
@@ -1455,7 +1455,7 @@ internal class ConfigInEos2InfoHandle : context_node_base , IDisposable
 internal partial class NativeRingHandle : context_node_base , IDisposable
 {
   /// <summary>
-  /// Released through qap on both Dispose paths.
+  /// Released through FreeNative on both Dispose paths.
   /// </summary>
   private unsafe BitmapBlock *toPtr;
   private readonly marshal_context context;
@@ -1467,7 +1467,7 @@ internal partial class NativeRingHandle : context_node_base , IDisposable
     {
       try
       {
-        qap ();
+        FreeNative ();
       }
       finally
       {
@@ -1476,7 +1476,7 @@ internal partial class NativeRingHandle : context_node_base , IDisposable
     }
     else
     {
-      qap ();
+      FreeNative ();
     }
   }
   public void Dispose ()

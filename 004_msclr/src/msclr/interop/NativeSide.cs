@@ -29,44 +29,44 @@ namespace msclr.interop {
 		}
 
 		// Deleting destructors of single records, called with 1u.
-		public static void kxj(SiSShadeColorInfo* p, uint flags) {
+		public static void DeleteShadeColorInfo(SiSShadeColorInfo* p, uint flags) {
 			DeleteScalar(p, flags);
 		}
 
-		public static void kyf(SiSDockIconPresenter* p, uint flags) {
+		public static void DeleteDockIconPresenter(SiSDockIconPresenter* p, uint flags) {
 			DeleteScalar(p, flags);
 		}
 
-		public static void kvb(SiSAcqAreaInfo* p, uint flags) {
+		public static void DeleteAcqAreaInfo(SiSAcqAreaInfo* p, uint flags) {
 			DeleteScalar(p, flags);
 		}
 
 		// Destructors, called before delete.
 		public static void Cleanup(void* p) { }
-		public static void kdj(SiSRecentFileInfo* p) { }
-		public static void kdk(SiSToothSelectorItemInfo* p) { }
-		public static void kcq(SiSConfigLanguageInfo* p) { }
-		public static void kbv(SiSStackJobInfo* p) { }
-		public static void kdl(SiSStackLegendInfo* p) { }
-		public static void kdm(SiSModelGenLegendInfo* p) { }
-		public static void kcn(SiSConfigCCTCamInfo* p) { }
-		public static void kej(SiSMachineInfo* p) { }
-		public static void kei(SiSMachinePropertyListItemInfo* p) { }
-		public static void kek(SiSMachinePropertyInfo* p) { }
-		public static void kck(SiSConfigGenericMachinesInfo* p) { }
-		public static void kdq(SiSFeaturePointInfo* p) { }
-		public static void kcu(SiSRestorationElementSelectorInfo* p) { }
-		public static void hxd(SiSMaterial* p) { }
-		public static void kcg(SiSMillOptionsInfo* p) { }
-		public static void htz(SiSThumbnailInfo* p) { }
-		public static void hvu(SiSToolAidItemInfo* p) { }
-		public static void kbt(SiSBagelItemInfo* p) { }
-		public static void kcj(SiSConfigOptionInfo* p) { }
-		public static void kct(SiSAcqLiveViewOptionInfo* p) { }
-		public static void kcl(SiSConfigBlueCamInfo* p) { }
-		public static void kce(SiSSidePanelItemInfo* p) { }
-		public static void kcm(SiSConfigInEosBlueInfo* p) { }
-		public static void kco(SiSConfigInEos2Info* p) { }
+		public static void DestroyRecentFileInfo(SiSRecentFileInfo* p) { }
+		public static void DestroyToothSelectorItemInfo(SiSToothSelectorItemInfo* p) { }
+		public static void DestroyConfigLanguageInfo(SiSConfigLanguageInfo* p) { }
+		public static void DestroyStackJobInfo(SiSStackJobInfo* p) { }
+		public static void DestroyStackLegendInfo(SiSStackLegendInfo* p) { }
+		public static void DestroyModelGenLegendInfo(SiSModelGenLegendInfo* p) { }
+		public static void DestroyConfigCCTCamInfo(SiSConfigCCTCamInfo* p) { }
+		public static void DestroyMachineInfo(SiSMachineInfo* p) { }
+		public static void DestroyMachinePropertyListItemInfo(SiSMachinePropertyListItemInfo* p) { }
+		public static void DestroyMachinePropertyInfo(SiSMachinePropertyInfo* p) { }
+		public static void DestroyConfigGenericMachinesInfo(SiSConfigGenericMachinesInfo* p) { }
+		public static void DestroyFeaturePointInfo(SiSFeaturePointInfo* p) { }
+		public static void DestroyRestorationElementSelectorInfo(SiSRestorationElementSelectorInfo* p) { }
+		public static void DestroyMaterial(SiSMaterial* p) { }
+		public static void DestroyMillOptionsInfo(SiSMillOptionsInfo* p) { }
+		public static void DestroyThumbnailInfo(SiSThumbnailInfo* p) { }
+		public static void DestroyToolAidItemInfo(SiSToolAidItemInfo* p) { }
+		public static void DestroyBagelItemInfo(SiSBagelItemInfo* p) { }
+		public static void DestroyConfigOptionInfo(SiSConfigOptionInfo* p) { }
+		public static void DestroyAcqLiveViewOptionInfo(SiSAcqLiveViewOptionInfo* p) { }
+		public static void DestroyConfigBlueCamInfo(SiSConfigBlueCamInfo* p) { }
+		public static void DestroySidePanelItemInfo(SiSSidePanelItemInfo* p) { }
+		public static void DestroyConfigInEosBlueInfo(SiSConfigInEosBlueInfo* p) { }
+		public static void DestroyConfigInEos2Info(SiSConfigInEos2Info* p) { }
 	}
 
 	// The native records the handles own. No handle reads a field of them.
@@ -186,7 +186,7 @@ namespace msclr.interop {
 	// The release methods of the partial handles in ContextNodes.cs, written like FreeNative there.
 	// Their records have no destructor of their own, so delete alone frees them.
 	internal partial class StateHandle {
-		private unsafe void qdr() {
+		private unsafe void FreeNative() {
 			Padded32Record069* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -196,7 +196,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class CameraHandle {
-		private unsafe void qdv() {
+		private unsafe void FreeNative() {
 			Padded32Record061* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -206,7 +206,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ModelHandle {
-		private unsafe void qdz() {
+		private unsafe void FreeNative() {
 			Padded32Record090* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -216,7 +216,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class DragDropResponseHandle {
-		private unsafe void qeb() {
+		private unsafe void FreeNative() {
 			SiSDragDropResponseInfo* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -226,7 +226,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class SceneHandle {
-		private unsafe void qed() {
+		private unsafe void FreeNative() {
 			Padded32Record022* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -236,7 +236,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class TextureHandle {
-		private unsafe void qeh() {
+		private unsafe void FreeNative() {
 			Padded32Record010* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -246,7 +246,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class LayerHandle {
-		private unsafe void qej() {
+		private unsafe void FreeNative() {
 			Padded32Record077* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -256,7 +256,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class BufferHandle {
-		private unsafe void qen() {
+		private unsafe void FreeNative() {
 			Padded32Record075* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -266,7 +266,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ProfileHandle {
-		private unsafe void qer() {
+		private unsafe void FreeNative() {
 			Padded32Record076* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -276,7 +276,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class MeshHandle {
-		private unsafe void qev() {
+		private unsafe void FreeNative() {
 			Padded32Record046* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -286,7 +286,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ModelGenBasePlateHandle {
-		private unsafe void qex() {
+		private unsafe void FreeNative() {
 			SiSModelGenBasePlateInfo* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -296,7 +296,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ViewHandle {
-		private unsafe void qez() {
+		private unsafe void FreeNative() {
 			Padded32Record045* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -306,7 +306,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class MillStackExportHandle {
-		private unsafe void qfb() {
+		private unsafe void FreeNative() {
 			SiSMillStackExportInfo* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -316,7 +316,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ExportHandle {
-		private unsafe void qfd() {
+		private unsafe void FreeNative() {
 			Padded32Record043* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -326,7 +326,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ArchiveHandle {
-		private unsafe void qfh() {
+		private unsafe void FreeNative() {
 			Padded32Record021* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -336,7 +336,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class KeyValuePairHandle {
-		private unsafe void qfj() {
+		private unsafe void FreeNative() {
 			SiSKeyValuePair* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -346,7 +346,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class SegmentHandle {
-		private unsafe void qfl() {
+		private unsafe void FreeNative() {
 			Padded32Record028* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -356,7 +356,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class PathHandle {
-		private unsafe void qfp() {
+		private unsafe void FreeNative() {
 			Padded32Record001* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -366,7 +366,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ToolHandle {
-		private unsafe void qft() {
+		private unsafe void FreeNative() {
 			Padded32Record033* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -376,7 +376,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class PartHandle {
-		private unsafe void qfx() {
+		private unsafe void FreeNative() {
 			Padded32Record035* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -386,7 +386,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class FaceHandle {
-		private unsafe void qgb() {
+		private unsafe void FreeNative() {
 			Padded32Record034* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -396,7 +396,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class SolidHandle {
-		private unsafe void qgf() {
+		private unsafe void FreeNative() {
 			Padded32Record005* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -406,7 +406,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class EdgeHandle {
-		private unsafe void qgj() {
+		private unsafe void FreeNative() {
 			Padded32Record023* native = toPtr;
 			if (native != null) {
 				Module1.delete(native);
@@ -418,7 +418,7 @@ namespace msclr.interop {
 	// The release methods of the partial handles in Marshaling.cs, written like FreeNative there.
 	// Their records have no destructor of their own, so delete alone frees them.
 	internal partial class GenericNativeHandle {
-		private unsafe void pxv() {
+		private unsafe void FreeNative() {
 			NativeBuffer* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -429,7 +429,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class OpaqueNativeHandle {
-		private unsafe void pxz() {
+		private unsafe void FreeNative() {
 			ScratchBuffer* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -440,7 +440,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class BufferNativeHandle {
-		private unsafe void pyd() {
+		private unsafe void FreeNative() {
 			VertexBuffer* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -451,7 +451,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class MillModeInfoHandle {
-		private unsafe void pyf() {
+		private unsafe void FreeNative() {
 			SiSMillModeInfo* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -462,7 +462,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeBlockHandle {
-		private unsafe void pyh() {
+		private unsafe void FreeNative() {
 			ExtentBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -473,7 +473,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeRecordHandle {
-		private unsafe void pyl() {
+		private unsafe void FreeNative() {
 			CounterBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -484,7 +484,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeIndexHandle {
-		private unsafe void pyn() {
+		private unsafe void FreeNative() {
 			IndexBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -495,7 +495,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class RestorationTypeInfoHandle {
-		private unsafe void pyp() {
+		private unsafe void FreeNative() {
 			SiSRestorationTypeInfo* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -506,7 +506,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeSlotHandle {
-		private unsafe void pyr() {
+		private unsafe void FreeNative() {
 			OutputBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -517,7 +517,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeCellHandle {
-		private unsafe void pyv() {
+		private unsafe void FreeNative() {
 			StreamBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -528,7 +528,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class ToothInfoHandle {
-		private unsafe void pyx() {
+		private unsafe void FreeNative() {
 			SiSToothInfo* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -539,7 +539,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeTokenHandle {
-		private unsafe void pyz() {
+		private unsafe void FreeNative() {
 			DescriptorBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -550,7 +550,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeProbeHandle {
-		private unsafe void pzd() {
+		private unsafe void FreeNative() {
 			WorkItem* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -561,7 +561,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeUnitHandle {
-		private unsafe void pzh() {
+		private unsafe void FreeNative() {
 			QueueNode* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -572,7 +572,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeChannelHandle {
-		private unsafe void pzl() {
+		private unsafe void FreeNative() {
 			ChannelBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -583,7 +583,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeFrameHandle {
-		private unsafe void pzp() {
+		private unsafe void FreeNative() {
 			GroupBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -594,7 +594,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeProfileHandle {
-		private unsafe void pzt() {
+		private unsafe void FreeNative() {
 			MemoryBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -605,7 +605,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeSpanHandle {
-		private unsafe void pzx() {
+		private unsafe void FreeNative() {
 			ReaderBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -616,7 +616,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeGroupHandle {
-		private unsafe void qab() {
+		private unsafe void FreeNative() {
 			SessionBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -627,7 +627,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeLinkHandle {
-		private unsafe void qaf() {
+		private unsafe void FreeNative() {
 			FrameBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -638,7 +638,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeStackHandle {
-		private unsafe void qah() {
+		private unsafe void FreeNative() {
 			ViewBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -649,7 +649,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeQueueHandle {
-		private unsafe void qal() {
+		private unsafe void FreeNative() {
 			VolumeBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
@@ -660,7 +660,7 @@ namespace msclr.interop {
 	}
 
 	internal partial class NativeRingHandle {
-		private unsafe void qap() {
+		private unsafe void FreeNative() {
 			BitmapBlock* valueToDelete;
 			if (toPtr != null) {
 				valueToDelete = toPtr;
