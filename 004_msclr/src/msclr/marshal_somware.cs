@@ -66,7 +66,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Reached only from the finalizer. The context is a managed object that may already have
@@ -106,7 +106,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: only ReleaseNative runs, and the context is not touched.
@@ -143,7 +143,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -179,7 +179,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -233,7 +233,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: native memory only, the context is not touched.
@@ -268,7 +268,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -303,7 +303,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -338,7 +338,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -391,7 +391,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched here.
@@ -426,7 +426,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -478,7 +478,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -512,7 +512,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -564,7 +564,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -598,7 +598,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -650,7 +650,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -684,7 +684,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -719,7 +719,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -754,7 +754,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -805,7 +805,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -839,7 +839,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -890,7 +890,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -924,7 +924,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -959,7 +959,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -994,7 +994,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1028,7 +1028,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1062,7 +1062,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1096,7 +1096,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1130,7 +1130,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1165,7 +1165,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -1200,7 +1200,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1235,7 +1235,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         // Finalizer path: the context is not touched.
@@ -1270,7 +1270,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1321,7 +1321,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1355,7 +1355,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1406,7 +1406,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1440,7 +1440,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1491,7 +1491,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();
@@ -1525,7 +1525,7 @@ namespace msclr
           }
           finally
           {
-            ((IDisposable)context).Dispose();
+            context.Dispose();
           }
         }
         ReleaseNative();

@@ -87,7 +87,7 @@ internal class ElementSelectorInfoHandle : context_node_base , IDisposable
       // Must run before delete, because it works on the record's contents. Reversing the order
       // would hand freed memory to DestroyRestorationElementSelectorInfo.
       Module1.DestroyRestorationElementSelectorInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       // Cleared only after both calls return. If DestroyRestorationElementSelectorInfo or delete throws, toPtr still points at the
       // record.
       toPtr = null;
@@ -173,7 +173,7 @@ internal class MaterialInfoHandle : context_node_base , IDisposable
       valueToDelete = toPtr;
       // Order matters: the contents go before the record itself.
       Module1.DestroyMaterial ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -322,7 +322,7 @@ internal class MillOptionsInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyMillOptionsInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -505,7 +505,7 @@ internal class ThumbnailInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyThumbnailInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -654,7 +654,7 @@ internal class ToolAidItemInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyToolAidItemInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -735,7 +735,7 @@ internal class BagelItemInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyBagelItemInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -821,7 +821,7 @@ internal class ToolAidAdminItemInfoHandle : context_node_base , IDisposable
       Module1.DestroyToolAidItemInfo ( ( SiSToolAidItemInfo * ) ( valueToDelete ) );
       // delete still receives the original admin pointer, so the whole record is freed, not just
       // the part seen through the cast.
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -983,7 +983,7 @@ internal class ConfigOptionInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyConfigOptionInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -1064,7 +1064,7 @@ internal class AcqLiveViewOptionInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyAcqLiveViewOptionInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -1145,7 +1145,7 @@ internal class ConfigBlueCamInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyConfigBlueCamInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -1226,7 +1226,7 @@ internal class SidePanelItemInfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroySidePanelItemInfo ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }
@@ -1341,7 +1341,7 @@ internal class ConfigInEosBlueInfoHandle : context_node_base , IDisposable
     {
       ptrToDelete = toPtr;
       Module1.DestroyConfigInEosBlueInfo ( ptrToDelete );
-      Module1.delete ( ( void * ) ptrToDelete );
+      Module1.delete ( ptrToDelete );
       toPtr = null;
     }
   }
@@ -1422,7 +1422,7 @@ internal class ConfigInEos2InfoHandle : context_node_base , IDisposable
     {
       valueToDelete = toPtr;
       Module1.DestroyConfigInEos2Info ( valueToDelete );
-      Module1.delete ( ( void * ) valueToDelete );
+      Module1.delete ( valueToDelete );
       toPtr = null;
     }
   }

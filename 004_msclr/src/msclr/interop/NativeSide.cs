@@ -419,10 +419,8 @@ namespace msclr.interop {
 	// Their records have no destructor of their own, so delete alone frees them.
 	internal partial class GenericNativeHandle {
 		private unsafe void FreeNative() {
-			NativeBuffer* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -430,10 +428,8 @@ namespace msclr.interop {
 
 	internal partial class OpaqueNativeHandle {
 		private unsafe void FreeNative() {
-			ScratchBuffer* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -441,10 +437,8 @@ namespace msclr.interop {
 
 	internal partial class BufferNativeHandle {
 		private unsafe void FreeNative() {
-			VertexBuffer* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -452,10 +446,8 @@ namespace msclr.interop {
 
 	internal partial class MillModeInfoHandle {
 		private unsafe void FreeNative() {
-			SiSMillModeInfo* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -463,10 +455,8 @@ namespace msclr.interop {
 
 	internal partial class NativeBlockHandle {
 		private unsafe void FreeNative() {
-			ExtentBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -474,10 +464,8 @@ namespace msclr.interop {
 
 	internal partial class NativeRecordHandle {
 		private unsafe void FreeNative() {
-			CounterBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -485,10 +473,8 @@ namespace msclr.interop {
 
 	internal partial class NativeIndexHandle {
 		private unsafe void FreeNative() {
-			IndexBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -496,10 +482,8 @@ namespace msclr.interop {
 
 	internal partial class RestorationTypeInfoHandle {
 		private unsafe void FreeNative() {
-			SiSRestorationTypeInfo* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -507,10 +491,8 @@ namespace msclr.interop {
 
 	internal partial class NativeSlotHandle {
 		private unsafe void FreeNative() {
-			OutputBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -518,10 +500,8 @@ namespace msclr.interop {
 
 	internal partial class NativeCellHandle {
 		private unsafe void FreeNative() {
-			StreamBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -529,10 +509,8 @@ namespace msclr.interop {
 
 	internal partial class ToothInfoHandle {
 		private unsafe void FreeNative() {
-			SiSToothInfo* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -540,10 +518,8 @@ namespace msclr.interop {
 
 	internal partial class NativeTokenHandle {
 		private unsafe void FreeNative() {
-			DescriptorBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -551,10 +527,8 @@ namespace msclr.interop {
 
 	internal partial class NativeProbeHandle {
 		private unsafe void FreeNative() {
-			WorkItem* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -562,10 +536,8 @@ namespace msclr.interop {
 
 	internal partial class NativeUnitHandle {
 		private unsafe void FreeNative() {
-			QueueNode* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -573,10 +545,8 @@ namespace msclr.interop {
 
 	internal partial class NativeChannelHandle {
 		private unsafe void FreeNative() {
-			ChannelBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -584,10 +554,8 @@ namespace msclr.interop {
 
 	internal partial class NativeFrameHandle {
 		private unsafe void FreeNative() {
-			GroupBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -595,10 +563,8 @@ namespace msclr.interop {
 
 	internal partial class NativeProfileHandle {
 		private unsafe void FreeNative() {
-			MemoryBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -606,10 +572,8 @@ namespace msclr.interop {
 
 	internal partial class NativeSpanHandle {
 		private unsafe void FreeNative() {
-			ReaderBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -617,10 +581,8 @@ namespace msclr.interop {
 
 	internal partial class NativeGroupHandle {
 		private unsafe void FreeNative() {
-			SessionBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -628,10 +590,8 @@ namespace msclr.interop {
 
 	internal partial class NativeLinkHandle {
 		private unsafe void FreeNative() {
-			FrameBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -639,10 +599,8 @@ namespace msclr.interop {
 
 	internal partial class NativeStackHandle {
 		private unsafe void FreeNative() {
-			ViewBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -650,10 +608,8 @@ namespace msclr.interop {
 
 	internal partial class NativeQueueHandle {
 		private unsafe void FreeNative() {
-			VolumeBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -661,10 +617,8 @@ namespace msclr.interop {
 
 	internal partial class NativeRingHandle {
 		private unsafe void FreeNative() {
-			BitmapBlock* valueToDelete;
 			if (toPtr != null) {
-				valueToDelete = toPtr;
-				Module1.delete((void*)valueToDelete);
+				Module1.delete(toPtr);
 				toPtr = null;
 			}
 		}
@@ -676,8 +630,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record007* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record007* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -687,8 +640,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSInterfaceDescItem* ptr = toPtr;
 			if (ptr != null) {
-				SiSInterfaceDescItem* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -698,8 +650,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record027* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record027* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -709,8 +660,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			NativeRecord05* ptr = toPtr;
 			if (ptr != null) {
-				NativeRecord05* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -720,8 +670,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSBaudRateDescItem* ptr = toPtr;
 			if (ptr != null) {
-				SiSBaudRateDescItem* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -731,8 +680,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			NativeRecord07* ptr = toPtr;
 			if (ptr != null) {
-				NativeRecord07* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -742,8 +690,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			NativeRecord09* ptr = toPtr;
 			if (ptr != null) {
-				NativeRecord09* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -753,8 +700,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record091* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record091* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -764,8 +710,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record017* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record017* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -775,8 +720,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record018* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record018* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -786,8 +730,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSParameterGroupItemInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSParameterGroupItemInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -797,8 +740,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record053* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record053* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -808,8 +750,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record083* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record083* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -819,8 +760,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record085* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record085* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -830,8 +770,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSThumbnailFilterInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSThumbnailFilterInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -841,8 +780,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record078* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record078* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -852,8 +790,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSThumbnailModifyInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSThumbnailModifyInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -863,8 +800,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record080* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record080* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -874,8 +810,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSThumbnailOptionsInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSThumbnailOptionsInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -885,8 +820,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record081* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record081* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -896,8 +830,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSAcqAddAreaInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSAcqAddAreaInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -907,8 +840,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			NativeRecord29* ptr = toPtr;
 			if (ptr != null) {
-				NativeRecord29* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -918,8 +850,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			SiSThumbnailSelectInfo* ptr = toPtr;
 			if (ptr != null) {
-				SiSThumbnailSelectInfo* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -929,8 +860,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record082* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record082* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -940,8 +870,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record037* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record037* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -951,8 +880,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record070* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record070* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
@@ -962,8 +890,7 @@ namespace msclr.interop {
 		private unsafe void ReleaseNative() {
 			Padded32Record071* ptr = toPtr;
 			if (ptr != null) {
-				Padded32Record071* ptr2 = ptr;
-				Module1.DeleteScalar(ptr2, 1u);
+				Module1.DeleteScalar(ptr, 1u);
 				toPtr = null;
 			}
 		}
