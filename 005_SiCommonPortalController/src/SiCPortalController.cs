@@ -357,8 +357,8 @@ namespace SiCommonPortalController
                                                                                portalClientAssemblyName);
                     }
                     SiCPortalLogger.Instance.Debug("Load Assembly");
-                    var ret1 = this.AssemblyController.LoadAssembly();
-                    if (ret1 == SiCPortalAssemblyManager.LoadAssemblyStates.OK)
+                    var loadState = this.AssemblyController.LoadAssembly();
+                    if (loadState == SiCPortalAssemblyManager.LoadAssemblyStates.OK)
                     {
                         SiCPortalLogger.Instance.Debug("Load Assembly successful");
                         try
@@ -367,8 +367,8 @@ namespace SiCommonPortalController
                             // Only the type named by PortalManagerHubName is created. If that type
                             // cannot be created, null is returned and the caller treats it as a
                             // failure.
-                            var obj = this.AssemblyController.UsedAssembly.CreateInstance(SiCPortalAssemblyManager.PortalManagerHubName);
-                            if (obj == null)
+                            var clientInstance = this.AssemblyController.UsedAssembly.CreateInstance(SiCPortalAssemblyManager.PortalManagerHubName);
+                            if (clientInstance == null)
                             {
                                 this.OnLogError("could not instanciate PortalClient", null,
                                                 this.GetType().ToString(), this.AssemblyController.ToString(), 0);
@@ -378,7 +378,7 @@ namespace SiCommonPortalController
                             }
                             // The client is added to the list and its events are connected before
                             // the type and id are set.
-                            ret.PortalClient = (SiIPortalInterface)obj;
+                            ret.PortalClient = (SiIPortalInterface)clientInstance;
                             portalClientList.Add(ret);
                             AddEventHandlers(ret.PortalClient);
                             ret.ClientType = clientType;
@@ -405,13 +405,13 @@ namespace SiCommonPortalController
                                 @"Software/EVVOVIK Dental Systems/CADCAM/InLab/Settings/";
                         }
                     }
-                    else if (ret1 == SiCPortalAssemblyManager.LoadAssemblyStates.ErrorUnknown)
+                    else if (loadState == SiCPortalAssemblyManager.LoadAssemblyStates.ErrorUnknown)
                     {
                         SiCPortalLogger.Instance.Error("Error unknown");
                         SiCPortalLogger.Instance.LeaveCall("Start Initialize");
                         return ret;
                     }
-                    else if (ret1 == SiCPortalAssemblyManager.LoadAssemblyStates.ErrorFileNotFound)
+                    else if (loadState == SiCPortalAssemblyManager.LoadAssemblyStates.ErrorFileNotFound)
                     {
                         SiCPortalLogger.Instance.Error("Error File not found");
                         SiCPortalLogger.Instance.LeaveCall("Start Initialize");
