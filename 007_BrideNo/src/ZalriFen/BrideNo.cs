@@ -173,10 +173,10 @@ namespace ZalriFen
             this.WriteToLog("StartAndScan: " + Program.StartAndScan.ToString());
             this.WriteToLog("------------------------------------------------------------------------------");
 
-            string executoblefullname = Process.GetCurrentProcess().MainModule.FileName;
+            string executableFullName = Process.GetCurrentProcess().MainModule.FileName;
             // Rewritten on every start, so opening an .sbd file always launches the executable
             // that ran last, with the file passed as -restorefile.
-            this.CreateFileAssociation(".sbd", executoblefullname, "-restorefile:\"%1\"");
+            this.CreateFileAssociation(".sbd", executableFullName, "-restorefile:\"%1\"");
 
             if (Program.BackupMode)
             {
@@ -189,11 +189,11 @@ namespace ZalriFen
                 this.WriteToLog("");
 
                 string caption = "This tool will search and then offer to delete all Evvovik-associated apps, files and registry entries.";
-                string text2 = "This will include user data - please make sure you create a current backup before you click the 'Remove' button.";
-                string text3 = "A complete reinstall of Evvovik applications will be necessary after removal.";
+                string userDataWarning = "This will include user data - please make sure you create a current backup before you click the 'Remove' button.";
+                string reinstallNotice = "A complete reinstall of Evvovik applications will be necessary after removal.";
                 if (!Program.AdminMode)
                 {
-                    DialogResult dialogResult = MessageBox.Show((IWin32Window)this, caption + "\n\n" + text2 + "\n\n" + text3, Program.ApplicationTitle, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                    DialogResult dialogResult = MessageBox.Show(this, caption + "\n\n" + userDataWarning + "\n\n" + reinstallNotice, Program.ApplicationTitle, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                     if (dialogResult == DialogResult.Cancel)
                     {
                         // Environment.Exit ends the process at once; the line after it is not
@@ -243,7 +243,7 @@ namespace ZalriFen
 
                 if (!Program.AdminMode)
                 {
-                    this.StartFindClick((object)null, (EventArgs)null);
+                    this.StartFindClick(null, null);
                 }
                 else
                 {
@@ -270,7 +270,7 @@ namespace ZalriFen
 
                 if (!Program.AdminMode)
                 {
-                    this.StartFindClick((object)null, (EventArgs)null);
+                    this.StartFindClick(null, null);
                 }
             }
             else if (Program.BackupMode)
@@ -315,7 +315,7 @@ namespace ZalriFen
                 {
                     if (SCUtils.MyFileExists(Program.BackupDefinition))
                     {
-                        this.StartRestoreClick((object)null, (EventArgs)null);
+                        this.StartRestoreClick(null, null);
                     }
                 }
             }
@@ -332,7 +332,7 @@ namespace ZalriFen
                 RefreshOptionsMenu();
                 // Remove mode starts removal straight after detection, without a confirmation
                 // dialog.
-                this.ExecuteRemove((object)null, (EventArgs)null);
+                this.ExecuteRemove(null, null);
             }
             this.EnableMenuItems();
         }
@@ -449,7 +449,7 @@ namespace ZalriFen
                         // A product already listed under the same AppFullName and ProductCode
                         // (case ignored) is not added again, so a non-forced refresh only appends
                         // newly found products.
-                        if (!string.IsNullOrEmpty(test_item.Text) && test_item.Text.ToUpper() == spd.AppFullName.ToUpper() && test_item.SubItems[2].Text.ToUpper() == spd.ProductCode.ToUpper())
+                        if (!string.IsNullOrEmpty(test_item.Text) && test_item.Text.ToUpper() == spd.AppFullName.ToUpper() && test_item.SubItems[this._iProductCodeIndex].Text.ToUpper() == spd.ProductCode.ToUpper())
                         {
                             bFound = true;
                             break;
@@ -494,27 +494,27 @@ namespace ZalriFen
         private BetterListViewItem CreateItem(EvvovikProductManager.EvvovikProductDefinition spd)
         {
             BetterListViewSubItem subitem2 = new BetterListViewSubItem(spd.AppProductName);
-            subitem2.Key = (IComparable)spd.AppProductName;
+            subitem2.Key = spd.AppProductName;
             subitem2.Name = "ProductName";
 
             BetterListViewSubItem subitem3 = new BetterListViewSubItem(spd.ProductCode);
-            subitem3.Key = (IComparable)spd.ProductCode;
+            subitem3.Key = spd.ProductCode;
             subitem3.Name = "ProductCode";
 
             BetterListViewSubItem subitem4 = new BetterListViewSubItem(spd.BaseFullVersion);
-            subitem4.Key = (IComparable)spd.BaseFullVersion;
+            subitem4.Key = spd.BaseFullVersion;
             subitem4.Name = "BaseFullVersion";
 
             BetterListViewSubItem subitem5 = new BetterListViewSubItem(spd.AppName);
-            subitem5.Key = (IComparable)spd.AppName;
+            subitem5.Key = spd.AppName;
             subitem5.Name = "AppName";
 
             BetterListViewSubItem subitem6 = new BetterListViewSubItem(spd.BuildVersion);
-            subitem6.Key = (IComparable)spd.BuildVersion;
+            subitem6.Key = spd.BuildVersion;
             subitem6.Name = "BuildVersion";
 
             BetterListViewSubItem subitem7 = new BetterListViewSubItem(spd.ApplicationPath);
-            subitem7.Key = (IComparable)spd.ApplicationPath;
+            subitem7.Key = spd.ApplicationPath;
             subitem7.Name = "ApplicationPath";
 
             BetterListViewItem item;
@@ -569,7 +569,7 @@ namespace ZalriFen
                 // the text differs.
                 if (!(e.ClickedItem.ToString() == "Export item list for selected products"))
                     return;
-                this.ExportSelectedProductsStripMenuItem_Click((object)null, (EventArgs)null);
+                this.ExportSelectedProductsStripMenuItem_Click(null, null);
             }
             catch (Exception ex)
             {
@@ -643,7 +643,6 @@ namespace ZalriFen
             }
 
             BetterListViewSubItemCollection subitems = myitem.SubItems;
-            string name = subitems[this._iProductCodeIndex].Name;
             string text = subitems[this._iProductCodeIndex].Text;
             // Rows without a product code are only recoloured; no linked rows are looked up.
             if (string.IsNullOrEmpty(text))
@@ -700,17 +699,17 @@ namespace ZalriFen
         /// </summary>
         private IEnumerable GetCheckedProductsList()
         {
-            ArrayList arrayList = new ArrayList();
+            ArrayList productCodes = new ArrayList();
             foreach (BetterListViewItem checkedItem in this.ProductsBLV.CheckedItems)
             {
                 if (!string.IsNullOrEmpty(checkedItem.SubItems[this._iProductCodeIndex].Text))
                 {
                     EvvovikProductManager.EvvovikProductDefinition productDefinition = this.SPM.GetProductDefinition(checkedItem.SubItems[this._iProductCodeIndex].Text);
                     if (productDefinition != null)
-                        arrayList.Add((object)productDefinition.ProductCode);
+                        productCodes.Add(productDefinition.ProductCode);
                 }
             }
-            return (IEnumerable)arrayList;
+            return productCodes;
         }
 
         /// <summary>
@@ -785,36 +784,36 @@ namespace ZalriFen
 
             if (Program.ExportProducts)
             {
-                int num = 0;
+                int exportProgress = 0;
                 foreach (string productCode in this._checkedProductsList)
                 {
                     string message = this.SPM.ExportProductItemLists(productCode, string.Empty, Program.ExportFolder, string.Empty, true);
                     // Export progress rises by 3 per product, capped at 90. For example, 31
                     // products would reach 93 and are held at 90.
-                    num += 3;
-                    if (num > 90)
-                        num = 90;
-                    this.progressWorker.ReportProgress(num, (object)message);
+                    exportProgress += 3;
+                    if (exportProgress > 90)
+                        exportProgress = 90;
+                    this.progressWorker.ReportProgress(exportProgress, message);
                 }
                 // Each block ends with reports between 96 and 100, which OnProgressUpdate keeps
                 // free. An empty message adds a blank line to the log.
-                this.progressWorker.ReportProgress(97, (object)"");
-                this.progressWorker.ReportProgress(98, (object)"Task finished");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(97, "");
+                this.progressWorker.ReportProgress(98, "Task finished");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.DetectProducts)
             {
                 this.ExecuteDetectProducts(true);
                 this.Invoke((Action)(() => this.InitializeProductsListView(true)));
-                this.progressWorker.ReportProgress(98, (object)"Task finished");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(98, "Task finished");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.ScanProducts)
             {
                 this._foundItems = 0;
                 this.ExecuteDetectProducts(true);
                 this.Invoke((Action)(() => this.InitializeProductsListView(true)));
-                this.progressWorker.ReportProgress(0, (object)"Starting to scan for products ...");
+                this.progressWorker.ReportProgress(0, "Starting to scan for products ...");
                 if (Program.ProductCodes.Count > 0)
                 {
                     foreach (string productCode in Program.ProductCodes)
@@ -842,7 +841,7 @@ namespace ZalriFen
                         this.SPM.LoadProductDefinitions = false;
                         this.SPM.InitializeProductDefinitions(string.Empty);
                         this.SPM.LoadProductDefinitions = true;
-                        this.progressWorker.ReportProgress(0, (object)"Scanning generically only");
+                        this.progressWorker.ReportProgress(0, "Scanning generically only");
                         this._foundItems += this.SPM.FindProductsGenerically(viable_product_prefixes, true);
                     }
                 }
@@ -850,11 +849,11 @@ namespace ZalriFen
                 // newly found products are appended. The duplicate check in
                 // InitializeProductsListView stops repeats.
                 this.Invoke((Action)(() => this.InitializeProductsListView()));
-                this.progressWorker.ReportProgress(97, (object)"");
-                this.progressWorker.ReportProgress(98, (object)("Finished, total number of items found: " + (object)this._foundItems));
+                this.progressWorker.ReportProgress(97, "");
+                this.progressWorker.ReportProgress(98, "Finished, total number of items found: " + this._foundItems);
                 if (this._foundItems > 0)
-                    this.progressWorker.ReportProgress(99, (object)"Please select the products by toggling the checkboxes.");
-                this.progressWorker.ReportProgress(100, (object)"");
+                    this.progressWorker.ReportProgress(99, "Please select the products by toggling the checkboxes.");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.BackupProducts)
             {
@@ -863,34 +862,34 @@ namespace ZalriFen
                 // several through CreateBackups.
                 if (this._checkedProductsList.Count == 1)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting to backup checked product ...");
+                    this.progressWorker.ReportProgress(0, "Starting to backup checked product ...");
                     foreach (string productCode in this._checkedProductsList)
                         this.SPM.CreateBackup(productCode, Program.BackupFolder);
                 }
                 else if (this._checkedProductsList.Count > 1)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting to create backups for checked products ...");
+                    this.progressWorker.ReportProgress(0, "Starting to create backups for checked products ...");
                     this.SPM.CreateBackups(this._checkedProductsList, Program.BackupFolder);
                 }
                 else if (Program.ProductCodes.Count == 1)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting to backup productcode ...");
+                    this.progressWorker.ReportProgress(0, "Starting to backup productcode ...");
                     foreach (string productCode in Program.ProductCodes)
                         this.SPM.CreateBackup(productCode, Program.BackupFolder);
                 }
                 else if (Program.ProductCodes.Count > 1)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting to backup productcodes ...");
+                    this.progressWorker.ReportProgress(0, "Starting to backup productcodes ...");
                     this.SPM.CreateBackups(Program.ProductCodes, Program.BackupFolder);
                 }
-                this.progressWorker.ReportProgress(97, (object)"");
-                this.progressWorker.ReportProgress(98, (object)"Task finished");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(97, "");
+                this.progressWorker.ReportProgress(98, "Task finished");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.RestoreProducts)
             {
                 this._foundItems = 0;
-                this.progressWorker.ReportProgress(0, (object)"Starting to restore selected backup ...");
+                this.progressWorker.ReportProgress(0, "Starting to restore selected backup ...");
                 if (!string.IsNullOrEmpty(Program.BackupDefinition))
                 {
                     if (SCUtils.MyFileExists(Program.BackupDefinition))
@@ -915,13 +914,13 @@ namespace ZalriFen
                 }
                 this.ExecuteDetectProducts(true);
                 this.Invoke((Action)(() => this.InitializeProductsListView(true)));
-                this.progressWorker.ReportProgress(96, (object)"");
-                this.progressWorker.ReportProgress(98, (object)"Task finished");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(96, "");
+                this.progressWorker.ReportProgress(98, "Task finished");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.ZippingLogs)
             {
-                this.progressWorker.ReportProgress(0, (object)"Starting to zip log files ...");
+                this.progressWorker.ReportProgress(0, "Starting to zip log files ...");
                 ArrayList filestozip = new ArrayList();
                 foreach (BetterListViewItem selectedItem in this.LogsBLV.SelectedItems)
                 {
@@ -930,7 +929,7 @@ namespace ZalriFen
                         string fileiter = selectedItem.SubItems[0].Text;
                         // The tool's own current log file is never zipped.
                         if (fileiter.ToUpper() != Program.LogFile.ToUpper())
-                            filestozip.Add((object)fileiter);
+                            filestozip.Add(fileiter);
                     }
                 }
                 if (filestozip.Count > 0)
@@ -944,20 +943,21 @@ namespace ZalriFen
                     }
                     this.SPM.ZipFilesList(this._logZipFile, filestozip);
                 }
-                this.progressWorker.ReportProgress(96, (object)"");
-                this.progressWorker.ReportProgress(98, (object)"Task finished");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(96, "");
+                this.progressWorker.ReportProgress(98, "Task finished");
+                this.progressWorker.ReportProgress(100, "");
             }
             if (Program.RemoveProducts || Program.RemoveSelected)
             {
                 this._removedItems = 0;
                 if (Program.RemoveSelected)
                 {
-                    bool flag1 = false;
-                    bool flag2 = false;
-                    this.progressWorker.ReportProgress(0, (object)"Starting to remove selected products ...");
-                    // The CodeMeter and LicenseManager removals sweep the whole product. flag1 and
-                    // flag2 make each run at most once, however many matching rows are checked.
+                    bool codeMeterRemoved = false;
+                    bool licenseManagerRemoved = false;
+                    this.progressWorker.ReportProgress(0, "Starting to remove selected products ...");
+                    // The CodeMeter and LicenseManager removals sweep the whole product.
+                    // codeMeterRemoved and licenseManagerRemoved make each run at most once, however
+                    // many matching rows are checked.
                     // The CADCAM and uEye removals run once per matching row. The name tests go by
                     // AppProductName in this order, and the first match wins.
                     foreach (string checkedProduct in this._checkedProductsList)
@@ -965,15 +965,15 @@ namespace ZalriFen
                         EvvovikProductManager.EvvovikProductDefinition productDefinition = this.SPM.GetProductDefinition(checkedProduct);
                         if (productDefinition.AppProductName.ToUpper().Contains("CODEMETER"))
                         {
-                            if (!flag1)
+                            if (!codeMeterRemoved)
                                 this._removedItems += this.SPM.RemoveCodeMeter(true);
-                            flag1 = true;
+                            codeMeterRemoved = true;
                         }
                         else if (productDefinition.AppProductName.ToUpper().Contains("LICENSEMANAGER"))
                         {
-                            if (!flag2)
+                            if (!licenseManagerRemoved)
                                 this._removedItems += this.SPM.RemoveLicenseManager(string.Empty);
-                            flag2 = true;
+                            licenseManagerRemoved = true;
                         }
                         else if (productDefinition.AppProductName.ToUpper().Contains("CADCAMDRIVERS"))
                             this._removedItems += this.SPM.RemoveCADCAM(string.Empty);
@@ -988,50 +988,50 @@ namespace ZalriFen
                 // count.
                 if (Program.RemoveCodeMeter)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting RemoveCodeMeter ... searching for known CodeMeter versions 4.20b and higher");
+                    this.progressWorker.ReportProgress(0, "Starting RemoveCodeMeter ... searching for known CodeMeter versions 4.20b and higher");
                     this._removedItems += this.SPM.RemoveCodeMeter(true);
                 }
                 if (Program.RemoveLicenseManager)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting RemoveLicenseManager ... searching for known LicenseManager Standalone versions 4.4.0 and higher");
+                    this.progressWorker.ReportProgress(0, "Starting RemoveLicenseManager ... searching for known LicenseManager Standalone versions 4.4.0 and higher");
                     this._removedItems += this.SPM.RemoveLicenseManager(string.Empty);
                 }
                 if (Program.RemoveUEye)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting RemoveUEye ... searching for known IDS UEye items");
+                    this.progressWorker.ReportProgress(0, "Starting RemoveUEye ... searching for known IDS UEye items");
                     this._removedItems += this.SPM.RemoveUEye(string.Empty);
                 }
                 if (Program.RemoveCADCAM)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting RemoveCADCAM ... searching for known CADCAM Drivers items");
+                    this.progressWorker.ReportProgress(0, "Starting RemoveCADCAM ... searching for known CADCAM Drivers items");
                     this._removedItems += this.SPM.RemoveCADCAM(string.Empty);
                 }
                 if (Program.RemoveSiConfig)
                 {
-                    this.progressWorker.ReportProgress(0, (object)"Starting RemoveSiConfig ... searching for SiConfig service items");
+                    this.progressWorker.ReportProgress(0, "Starting RemoveSiConfig ... searching for SiConfig service items");
                     this._removedItems += this.SPM.RemoveProductByName("SiConfig");
                 }
                 if (Program.RemoveProducts)
                 {
-                    this.progressWorker.ReportProgress(0, (object)("Starting RemoveProducts ... searching items for product: " + Program.ProductCode));
+                    this.progressWorker.ReportProgress(0, "Starting RemoveProducts ... searching items for product: " + Program.ProductCode);
                     this._removedItems += this.SPM.RemoveProduct(Program.ProductCode);
                 }
                 if (Program.RemoveGroup)
                 {
-                    this.progressWorker.ReportProgress(0, (object)("Starting RemoveGroup ... searching items for product group: " + Program.ProductGroup));
+                    this.progressWorker.ReportProgress(0, "Starting RemoveGroup ... searching items for product group: " + Program.ProductGroup);
                     this._removedItems += this.SPM.RemoveProductByName(Program.ProductGroup);
                 }
-                this.progressWorker.ReportProgress(96, (object)"");
-                this.progressWorker.ReportProgress(97, (object)"");
+                this.progressWorker.ReportProgress(96, "");
+                this.progressWorker.ReportProgress(97, "");
                 if (this._removedItems > 0)
-                    this.progressWorker.ReportProgress(98, (object)("Finished, total number of items deleted: " + (object)this._removedItems));
+                    this.progressWorker.ReportProgress(98, "Finished, total number of items deleted: " + this._removedItems);
                 else
-                    this.progressWorker.ReportProgress(98, (object)"Finished, there was nothing found to delete.");
+                    this.progressWorker.ReportProgress(98, "Finished, there was nothing found to delete.");
                 // Detection runs again so the list no longer shows removed products.
                 this.ExecuteDetectProducts(true);
                 this.Invoke((Action)(() => this.InitializeProductsListView(true)));
-                this.progressWorker.ReportProgress(99, (object)"");
-                this.progressWorker.ReportProgress(100, (object)"");
+                this.progressWorker.ReportProgress(99, "");
+                this.progressWorker.ReportProgress(100, "");
             }
             // Runs after every task so the log box shows its last lines.
             this.Invoke((Action)(() =>
@@ -1054,7 +1054,7 @@ namespace ZalriFen
            {
                if (this._currentProgress < 96 - value)
                    this._currentProgress += value;
-               this.progressWorker.ReportProgress(this._currentProgress, (object)message);
+               this.progressWorker.ReportProgress(this._currentProgress, message);
            }));
 
         /// <summary>
@@ -1110,7 +1110,7 @@ namespace ZalriFen
         private void ExecuteDetectProducts(bool verbose)
         {
             if (verbose)
-                this.progressWorker.ReportProgress(0, (object)"Starting to detect products ...");
+                this.progressWorker.ReportProgress(0, "Starting to detect products ...");
             this.SPM.EvvovikProductDefinitions.Clear();
             if (!this.SPM.InitializeProductDefinitions(string.Empty))
                 this.WriteToLog("Fatal error, InitializeProductDefinitions failed, ErrorCode: SPM1003");
@@ -1131,8 +1131,8 @@ namespace ZalriFen
             }
             if (!verbose)
                 return;
-            this.progressWorker.ReportProgress(0, (object)"Finished detecting products");
-            this.progressWorker.ReportProgress(0, (object)"");
+            this.progressWorker.ReportProgress(0, "Finished detecting products");
+            this.progressWorker.ReportProgress(0, "");
         }
 
         /// <summary>
@@ -1167,7 +1167,6 @@ namespace ZalriFen
         /// </summary>
         private void CreateBackup_Click(object sender, EventArgs e)
         {
-            string empty = string.Empty;
             if (this.CheckBackupFolder(false))
             {
                 this._checkedProductsList = (ArrayList)this.GetCheckedProductsList();
@@ -1372,7 +1371,7 @@ namespace ZalriFen
                 }
                 else if (this.ProductsTabControl.SelectedTab == this.BackupListTab)
                 {
-                    this.StartRestoreClick((object)null, (EventArgs)null);
+                    this.StartRestoreClick(null, null);
                     return;
                 }
                 else if (this.ProductsTabControl.SelectedTab == this.LogListTab && this.BrowseZipFile(true, ref this._logZipFile))
@@ -1516,10 +1515,10 @@ namespace ZalriFen
         private void EnableMenuItems()
         {
             this._checkedProductsList = (ArrayList)this.GetCheckedProductsList();
-            bool flag = this._checkedProductsList.Count > 0;
-            this.exportItemsForSelectedProductToolStripMenuItem.Enabled = flag;
-            this.exportListOfProductsToolStripMenuItem.Enabled = flag;
-            this.CreateBackupToolStripMenuItem.Enabled = flag;
+            bool hasCheckedProducts = this._checkedProductsList.Count > 0;
+            this.exportItemsForSelectedProductToolStripMenuItem.Enabled = hasCheckedProducts;
+            this.exportListOfProductsToolStripMenuItem.Enabled = hasCheckedProducts;
+            this.CreateBackupToolStripMenuItem.Enabled = hasCheckedProducts;
             this.ProgramModeStripMenuItem.Enabled = true;
             this.optionsToolStripMenuItem.Enabled = true;
             this.PreferencesToolStripMenuItem.Enabled = true;
@@ -1633,7 +1632,7 @@ namespace ZalriFen
             using (AboutBox aboutBox = new AboutBox())
             {
                 aboutBox.FormLocation = this.Location;
-                int num = (int)aboutBox.ShowDialog();
+                aboutBox.ShowDialog();
             }
         }
 
@@ -1690,27 +1689,27 @@ namespace ZalriFen
         /// </summary>
         private bool BrowseZipFile(bool suggestfilename, ref string zipfilename)
         {
-            bool flag = false;
+            bool fileChosen = false;
             zipfilename = string.Empty;
             using (SaveFileDialog saveFileDialog = new SaveFileDialog())
             {
                 DateTime now = DateTime.Now;
-                string str = this.userdesktop_shortcutpath + "Evvovik_Logfiles_" + now.ToString("yyyyMMddHHmmss") + "_" + Environment.UserName + "_" + Environment.MachineName + ".zip";
+                string suggestedFileName = this.userdesktop_shortcutpath + "Evvovik_Logfiles_" + now.ToString("yyyyMMddHHmmss") + "_" + Environment.UserName + "_" + Environment.MachineName + ".zip";
                 saveFileDialog.AddExtension = true;
                 saveFileDialog.Filter = "Zip file (*.zip|*.zip|All files (*.*)|*.*";
                 saveFileDialog.Title = Application.ProductName + " save as Zip file";
                 if (suggestfilename)
                 {
-                    saveFileDialog.FileName = str;
+                    saveFileDialog.FileName = suggestedFileName;
                     saveFileDialog.InitialDirectory = this.userdesktop_shortcutpath;
                 }
                 if (DialogResult.OK == saveFileDialog.ShowDialog())
                 {
-                    flag = true;
+                    fileChosen = true;
                     zipfilename = saveFileDialog.FileName;
                 }
             }
-            return flag;
+            return fileChosen;
         }
 
         private void ExportInstalledProductsStripMenuItem_Click(object sender, EventArgs e)
@@ -1766,11 +1765,11 @@ namespace ZalriFen
         private int WriteErrorToLog(string logentry)
         {
             Program.WriteToLog(logentry);
-            int selectionStart1 = this.LogTextBox.SelectionStart;
+            int appendStart = this.LogTextBox.SelectionStart;
             this.LogText.Add(logentry);
             this.LogTextBox.AppendText(logentry + Environment.NewLine);
-            this.LogTextBox.SelectionStart = selectionStart1;
-            this.LogTextBox.Select(selectionStart1, this.LogTextBox.TextLength);
+            this.LogTextBox.SelectionStart = appendStart;
+            this.LogTextBox.Select(appendStart, this.LogTextBox.TextLength);
             this.LogTextBox.SelectionColor = Color.Red;
             this.LogTextBox.SelectionStart = this.LogTextBox.TextLength;
             this.LogTextBox.ScrollToCaret();
@@ -1820,11 +1819,11 @@ namespace ZalriFen
         /// <summary>
         /// Rebuilds the options menu check marks from Program state. All marks are cleared, then
         /// the entries for the current selection are set. ProductCodes take precedence over group
-        /// and type, and clear both. num counts recognised selections.
+        /// and type, and clear both. recognisedSelections counts recognised selections.
         /// </summary>
         private void RefreshOptionsMenu()
         {
-            int num = 0;
+            int recognisedSelections = 0;
 
             this.BackupModeStripMenuItem.Checked = Program.BackupMode;
             this.CleanerModeStripMenuItem.Checked = Program.FindMode || Program.DetectMode || Program.RemoveMode;
@@ -1847,16 +1846,16 @@ namespace ZalriFen
                 this.FindProductCodesMenuItem.Checked = true;
                 foreach (string productCode in Program.ProductCodes)
                 {
-                    this.ProductCodesComboBox.Items.Add((object)productCode);
+                    this.ProductCodesComboBox.Items.Add(productCode);
                     this.ProductCodesComboBox.SelectedIndex = 0;
                 }
                 Program.ProductGroup = string.Empty;
                 Program.ProductType = string.Empty;
-                ++num;
+                ++recognisedSelections;
             }
             else if (!string.IsNullOrEmpty(Program.ProductGroup) || !string.IsNullOrEmpty(Program.ProductType))
             {
-                ++num;
+                ++recognisedSelections;
                 // Groups compare without case. ProductType below compares with exact case ("App",
                 // "Util").
                 if (Program.ProductGroup.ToUpper() == "CEREC")
@@ -1953,11 +1952,11 @@ namespace ZalriFen
                 else if (Program.ProductType == "Util")
                     this.findAllUtilsToolStripMenuItem.Checked = true;
                 else
-                    --num;
+                    --recognisedSelections;
             }
-            // num is 0 when nothing is selected or the group and type are not recognised. In that
-            // case "Find all Apps + Utils" is checked.
-            if (num == 0)
+            // recognisedSelections is 0 when nothing is selected or the group and type are not
+            // recognised. In that case "Find all Apps + Utils" is checked.
+            if (recognisedSelections == 0)
                 this.findAllProductsToolStripMenuItem.Checked = true;
 
             this.startAndScanToolStripMenuItem.Checked = Program.StartAndScan;
@@ -2217,7 +2216,6 @@ namespace ZalriFen
                     if (!EvvovikProductManager.GetBackupInfo(backupsList, ref productcode, ref backupfoldername, ref version_major, ref version_minor, ref version_build, ref productname, ref productversion, ref appname, ref backupdate, ref executable, ref releasetype, ref productgroup, ref applicationpath, ref backuppath))
                         this.WriteToLog("InitializeBackupsListView error, could not get info for: " + backupsList);
                     string dateshort = string.Empty;
-                    string outtext = string.Empty;
                     string formatteddate = string.Empty;
                     DateTime result = new DateTime();
                     // Backup definition names end with "}_" plus a 14-digit timestamp plus ".sbd".
@@ -2233,8 +2231,8 @@ namespace ZalriFen
                             // ParseExact only validates the timestamp; the parsed value is not
                             // used. A bad value is logged, and the text column keeps whatever the
                             // length check produced.
-                            result = DateTime.ParseExact(dateshort, "yyyyMMddHHmmss", (IFormatProvider)null);
-                            result.ToString((IFormatProvider)CultureInfo.CurrentCulture.DateTimeFormat);
+                            result = DateTime.ParseExact(dateshort, "yyyyMMddHHmmss", null);
+                            result.ToString(CultureInfo.CurrentCulture.DateTimeFormat);
                         }
                         catch (Exception ex)
                         {
@@ -2243,16 +2241,16 @@ namespace ZalriFen
                         }
                     }
                     BetterListViewSubItem subitem2 = new BetterListViewSubItem(formatteddate);
-                    subitem2.Key = (IComparable)formatteddate;
+                    subitem2.Key = formatteddate;
                     subitem2.Name = "BackupDate";
                     BetterListViewSubItem subitem3 = new BetterListViewSubItem(productcode);
-                    subitem3.Key = (IComparable)productcode;
+                    subitem3.Key = productcode;
                     subitem3.Name = "ProductCode";
                     BetterListViewSubItem subitem4 = new BetterListViewSubItem(applicationpath);
-                    subitem4.Key = (IComparable)applicationpath;
+                    subitem4.Key = applicationpath;
                     subitem4.Name = "ApplicationPath";
                     BetterListViewSubItem subitem5 = new BetterListViewSubItem(backupsList);
-                    subitem5.Key = (IComparable)backupsList;
+                    subitem5.Key = backupsList;
                     subitem5.Name = "Backup definition file";
                     BetterListViewItem item = new BetterListViewItem(productname);
                     // Subitem order must match the columns added above: ProductCode, date,
@@ -2298,7 +2296,7 @@ namespace ZalriFen
                     return;
                 if (e.ClickedItem.ToString() == "Restore selected backups")
                 {
-                    this.StartRestoreClick((object)null, (EventArgs)null);
+                    this.StartRestoreClick(null, null);
                 }
                 else
                 {
@@ -2382,8 +2380,8 @@ namespace ZalriFen
                             string s = fulllogfilename.Substring(startIndex + 1, 14);
                             try
                             {
-                                result = DateTime.ParseExact(s, "yyyyMMddHHmmss", (IFormatProvider)null);
-                                result.ToString((IFormatProvider)CultureInfo.CurrentCulture.DateTimeFormat);
+                                result = DateTime.ParseExact(s, "yyyyMMddHHmmss", null);
+                                result.ToString(CultureInfo.CurrentCulture.DateTimeFormat);
                                 dateshort = s;
                             }
                             catch (Exception) { }
@@ -2410,7 +2408,7 @@ namespace ZalriFen
                     if (dateshort.Length == 14)
                         formatteddate = dateshort.Substring(0, 4) + "-" + dateshort.Substring(4, 2) + "-" + dateshort.Substring(6, 2) + "  " + dateshort.Substring(8, 2) + ":" + dateshort.Substring(10, 2) + ":" + dateshort.Substring(12, 2);
                     BetterListViewSubItem subitem2 = new BetterListViewSubItem(formatteddate);
-                    subitem2.Key = (IComparable)formatteddate;
+                    subitem2.Key = formatteddate;
                     subitem2.Name = "Log creation date";
                     BetterListViewItem item = new BetterListViewItem(logsList);
                     item.SubItems.AddRange(new BetterListViewSubItem[1] { subitem2 });
@@ -2447,7 +2445,7 @@ namespace ZalriFen
                 if (e.ClickedItem.ToString() == "Zip selected logs")
                 {
                     if (this.BrowseZipFile(true, ref this._logZipFile))
-                        this.StartZipLogsClick((object)null, (EventArgs)null);
+                        this.StartZipLogsClick(null, null);
                 }
                 else
                 {
@@ -2531,7 +2529,7 @@ namespace ZalriFen
                         {
                             // The tool's own log file is left out.
                             if (file.ToUpper() != Program.LogFile.ToUpper())
-                                logfileslist.Add((object)file);
+                                logfileslist.Add(file);
                         }
                     }
                 }
@@ -2554,7 +2552,7 @@ namespace ZalriFen
             try
             {
                 if (this.BackupsBLV.HitTest().ItemDisplay != null)
-                    this.StartRestoreClick((object)null, (EventArgs)null);
+                    this.StartRestoreClick(null, null);
             }
             catch (Exception ex)
             {
