@@ -31,7 +31,7 @@ namespace BrideNo
             }
 
             bool origaddLicenseManager = AddLicenseManager;
-            bool origingoreConnectCenter = IgnoreConnectCenter;
+            bool origIgnoreConnectCenter = IgnoreConnectCenter;
             AddLicenseManager = false;
             IgnoreConnectCenter = false;
             bool allCreated = true;
@@ -112,7 +112,7 @@ namespace BrideNo
             finally
             {
                 AddLicenseManager = origaddLicenseManager;
-                IgnoreConnectCenter = origingoreConnectCenter;
+                IgnoreConnectCenter = origIgnoreConnectCenter;
             }
             
             
@@ -129,7 +129,7 @@ namespace BrideNo
              }
 
              bool origaddLicenseManager = AddLicenseManager;
-             bool origingoreConnectCenter = IgnoreConnectCenter;
+             bool origIgnoreConnectCenter = IgnoreConnectCenter;
              AddLicenseManager = false;
              IgnoreConnectCenter = false;
 
@@ -137,7 +137,7 @@ namespace BrideNo
              {
                  WriteToLog("CreateBackup error: no product definition found for: " + productCode);
                  AddLicenseManager = origaddLicenseManager;
-                 IgnoreConnectCenter = origingoreConnectCenter;
+                 IgnoreConnectCenter = origIgnoreConnectCenter;
                  return false;
              }
 
@@ -148,7 +148,7 @@ namespace BrideNo
              FindProductByCode(productCode);
 
              AddLicenseManager = origaddLicenseManager;
-             IgnoreConnectCenter = origingoreConnectCenter;
+             IgnoreConnectCenter = origIgnoreConnectCenter;
 
              return CreateBackup(productCode, myProductDefinition.AppProductName,
                  myProductDefinition.AppFullName, myProductDefinition.BaseFullVersion, myProductDefinition.BuildVersion, backupFolder, myProductDefinition.ItemList);

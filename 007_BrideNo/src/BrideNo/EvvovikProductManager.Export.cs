@@ -124,25 +124,25 @@ namespace BrideNo
             // now use data from *.lnk shortcuts. but only those which have the same target as the ApplicationPath from * matches ;
             string[] fileEntriesLnk = Directory.GetFiles(folderName);
             {
-                bool mystring = false;
+                bool isMatch = false;
                 foreach (string fileitem in fileEntriesLnk)
                 {
-                    mystring = false;
+                    isMatch = false;
                     currfilename = Path.GetFileName(fileitem);
                     tmpfilename = appDirName + ".LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = myappProduct + " SW " + appBaseVersion + ".LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = appFullName + " SW " + appBaseVersion + ".LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = myappProduct + " SW " + appBaseVersion + ".0.LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = appFullName + " SW " + appBaseVersion + ".0.LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = myappProduct + " SW " + appBaseVersion + "." + appBuildVersion + ".LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     tmpfilename = appFullName + " SW " + appBaseVersion + "." + appBuildVersion + ".LNK";
-                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                    if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     // This assigns the class member on every pass, so its value after the call
                     // reflects this product. The generic names without a version are tried only
                     // when appDirName does not already contain the base version. With appDirName
@@ -151,51 +151,51 @@ namespace BrideNo
                     if (SearchGenericShortcuts)
                     {
                         tmpfilename = myappProduct + ".LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = appFullName + ".LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = myappProduct + " SW.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = appFullName + " SW.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = myappProduct + " SW 4.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = appFullName + " SW 4.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = myappProduct + " SW4.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                         tmpfilename = appFullName + " SW4.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     }
                     if (IsBeta)
                     {
                         tmpfilename = myappProduct + " SW 4 BETA.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = myappProduct + " SW44 BETA.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW 4 BETA.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW4 BETA.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = myappProduct + " SW 4.4 BETA 2.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = myappProduct + " SW44 BETA 2.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW 4.4 BETA 2.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW4 BETA 2.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                     }
                     if (IsRC)
                     {
                         tmpfilename = myappProduct + " SW 4 RC.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = myappProduct + " SW4 RC.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW 4 RC.LNK";
-                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) mystring = true;
+                        if (currfilename.ToUpper().Contains(tmpfilename.ToUpper())) isMatch = true;
                         tmpfilename = appFullName + " SW4 RC.LNK";
-                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) mystring = true;
+                        if (currfilename.ToUpper() == tmpfilename.ToUpper()) isMatch = true;
                     }
                     // When applicationPath is set, this target test alone decides the match: a
                     // name match from above is dropped if the target does not contain
@@ -207,14 +207,14 @@ namespace BrideNo
                     {
                         if (!String.IsNullOrEmpty(myTarget) && myTarget.ToUpper().Contains(TrailingBackslash(applicationPath.ToUpper())))
                         {
-                            mystring = true;
+                            isMatch = true;
                         }
                         else
                         {
-                            mystring = false;
+                            isMatch = false;
                         }
                     }
-                    if (mystring)
+                    if (isMatch)
                     {
                         ret += AddEvvovikItem(productCode, "File", fileitem, _emptyParameter, _emptyParameter, _emptyParameter, ref myEvvovikItemList);
                     }
@@ -688,7 +688,7 @@ namespace BrideNo
             return retv;
         }
 
-        private int countOccurences(string needle, string haystack)
+        private int countOccurrences(string needle, string haystack)
         {
             // An empty needle returns 0 here, which also avoids dividing by zero.
             if (String.IsNullOrEmpty(needle) || String.IsNullOrEmpty(haystack)) return 0;
@@ -714,8 +714,8 @@ namespace BrideNo
                 // left alone.
                 if (filename.ToUpper().EndsWith(".EXE"))
                 {
-                    FileInfo myfm = new FileInfo(filename);
-                    string tmpfilename = myfm.Name;
+                    FileInfo exeInfo = new FileInfo(filename);
+                    string tmpfilename = exeInfo.Name;
                     if (SCUtils.IsProcessOpen(tmpfilename))
                     {
                             string tmpprocpath = SCUtils.GetOpenProcessPath(tmpfilename);

@@ -509,7 +509,7 @@ namespace BrideNo
                 sFileName = sFileName.Replace("?", ":");
 
                 // Files often contain numbers that can trigger a colon - cut file at second colon
-                while (countOccurences(":", sFileName) > 1)
+                while (countOccurrences(":", sFileName) > 1)
                 {
                     sFileName = sFileName.Substring(0, (sFileName.LastIndexOf(":") - 1));
                 }

@@ -58,20 +58,18 @@ namespace BrideNo
             /// </summary>
             public IEnumerable GetPreviousProducts()
             {
-                ArrayList pl = new ArrayList();
+                ArrayList previousProducts = new ArrayList();
                 if (this.EvvovikProductUpdateDefinitions.Count > 0)
                 {
                     foreach (EvvovikProductManager.EvvovikProductUpdateDefinition up in this.EvvovikProductUpdateDefinitions)
                     {
-                        EvvovikProductManager.EvvovikProductUpdateDefinition uplist = new EvvovikProductManager.EvvovikProductUpdateDefinition();
-                        uplist = up;
-                        if (uplist != null)
+                        if (up != null)
                         {
-                            pl.Add(uplist);
+                            previousProducts.Add(up);
                         }
                     }
                 }
-                return pl;
+                return previousProducts;
             }
         }
 
@@ -160,10 +158,10 @@ namespace BrideNo
         public void DoProgress(int mystep, string logentry)
         {
             if (!string.IsNullOrEmpty(logentry) && OnLogUpdate == null) WriteToLog(logentry);
-            // The handler r gets the increment for this step, not the running total. With
+            // OnProgressUpdate gets the increment for this step, not the running total. With
             // _progressStep 5 and mystep 2 it gets 10.
             if (_currentProgress < (_currentMaxProgress + (_progressStep * mystep))) _currentProgress += _progressStep*mystep;
-            if (this.r != null) this.r(_progressStep*mystep, logentry);
+            this.OnProgressUpdate?.Invoke(_progressStep*mystep, logentry);
         }
 
         /// <summary>

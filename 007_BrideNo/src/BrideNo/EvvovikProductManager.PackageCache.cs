@@ -7,11 +7,6 @@ namespace BrideNo
     public partial class EvvovikProductManager
     {
         /// <summary>
-        /// The handler DoProgress calls: whoever subscribed to OnProgressUpdate.
-        /// </summary>
-        private ProgressUpdate r => this.OnProgressUpdate;
-
-        /// <summary>
         /// Writes a string value under regbase\subkeyname in the 64-bit view, creating the key when
         /// needed. An empty valuename sets the key's default value.
         /// </summary>

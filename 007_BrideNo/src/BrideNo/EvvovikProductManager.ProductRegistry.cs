@@ -284,7 +284,7 @@ namespace BrideNo
             if (!String.IsNullOrEmpty(displayname) && displayname.Contains("."))
             {
                 int j = displayname.LastIndexOf(".");
-                int k = this.countOccurences(".", displayname);
+                int k = this.countOccurrences(".", displayname);
                 if (j > 0 && k > 2)
                 {
                     string dnbuild = displayname.Substring((j + 1));
@@ -359,7 +359,7 @@ namespace BrideNo
             // dots. Example: "4.5.0" gives "4.5", while "4.0" and "4.5.1" stay as they are.
             if (String.IsNullOrEmpty(appdirname) && !String.IsNullOrEmpty(prevBaseFullVersion))
             {
-                if (this.countOccurences(".", prevBaseFullVersion) > 1 && prevBaseFullVersion.EndsWith(".0"))
+                if (this.countOccurrences(".", prevBaseFullVersion) > 1 && prevBaseFullVersion.EndsWith(".0"))
                 {
                     appdirname = prevBaseFullVersion.Substring(0, (prevBaseFullVersion.Length - 2));
                 }

@@ -22,7 +22,6 @@ namespace BrideNo
             // subkeyname only.
             int ret = 0;
             string[] keys = new string[] { "" };
-            string birdname = string.Empty;
             if (string.IsNullOrEmpty(subkeyname))
             {
                 return 0;
@@ -52,8 +51,7 @@ namespace BrideNo
                         if ((subkey != null) && ((sub.ToUpper().Contains(searchname.ToUpper()))))
                         {
                             ret += AddEvvovikItem(productcode, "Regkey", subkeyname + sub, regbase, string.Empty, string.Empty, ref myEvvovikItemList);
-                            birdname = sub;
-                            ret += FindEvvovikFileOrFolder(productcode, birdname, ref myEvvovikItemList);
+                            ret += FindEvvovikFileOrFolder(productcode, sub, ref myEvvovikItemList);
                         }
                     }
                 }
@@ -131,7 +129,6 @@ namespace BrideNo
         {
             int ret = 0;
             string[] regvalues = new string[] { "" };
-            string birdname = string.Empty;
             string valuecontent = string.Empty;
             if (string.IsNullOrEmpty(subkeyname))
             {
@@ -170,8 +167,7 @@ namespace BrideNo
                             {
                                 ret += AddEvvovikItem(productcode, "Regkey", subkeyname, regbase, _emptyParameter, _emptyParameter, ref myEvvovikItemList);
                             }
-                            birdname = regvaluename;
-                            ret += FindEvvovikFileOrFolder(productcode, birdname, ref myEvvovikItemList);
+                            ret += FindEvvovikFileOrFolder(productcode, regvaluename, ref myEvvovikItemList);
                             ret += FindEvvovikFileOrFolder(productcode, valuecontent, ref myEvvovikItemList);
                         }
                     }
@@ -312,10 +308,10 @@ namespace BrideNo
                                         }
                                         break;
                                     case Microsoft.Win32.RegistryValueKind.MultiString:
-                                        string[] mktemp = (string[])mykey.GetValue(regvaluename);
-                                        if (mktemp.Length > 0)
+                                        string[] multiStringValue = (string[])mykey.GetValue(regvaluename);
+                                        if (multiStringValue.Length > 0)
                                         {
-                                            valuecontent = mktemp[0];
+                                            valuecontent = multiStringValue[0];
                                             ismultistring = true;
                                         }
                                         break;

@@ -92,9 +92,9 @@ namespace BrideNo {
     public EvvovikProductManager() {
       // The SID for the current user name is looked up. Translate throws
       // IdentityNotMappedException if the account cannot be mapped, which aborts construction.
-      NTAccount f = new NTAccount(System.Environment.UserName);
-      SecurityIdentifier s = (SecurityIdentifier)f.Translate(typeof(SecurityIdentifier));
-      _sidString = s.ToString();
+      NTAccount account = new NTAccount(System.Environment.UserName);
+      SecurityIdentifier sid = (SecurityIdentifier)account.Translate(typeof(SecurityIdentifier));
+      _sidString = sid.ToString();
       _sidString = TrailingBackslash(_sidString);
       // The 64-bit view reads the machine Shell Folders key even from a 32-bit process.
       RegistryKey hklmx64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
@@ -498,7 +498,7 @@ namespace BrideNo {
       this.LoadProductDefinitions = false;  // We have to make sure we create it just once
       this.EvvovikProductDefinitions.Clear();
       this.InitializeProductDefinitions(string.Empty);
-      SortedDictionary<string, string> sr = new SortedDictionary<string, string>();
+      SortedDictionary<string, string> newProducts = new SortedDictionary<string, string>();
       string[] genericsearches = {
                 "Evvovik Connect SW",
                 "CEREC Connect SW",
@@ -531,8 +531,8 @@ namespace BrideNo {
         // Now, we could search those keys by wildcard for each loop through the
         // builtin product names so that for each product that we loop through it simply becomes the search string in the
         // path and if present we'll find it.
-        string Parm16 = "GenericProduct_" + search;
-        retval = retval + FindEvvovikValuecontentInSubkeyValuesAndAddSubkey(Parm16, "HKLM", @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\", search, ref newitems);
+        string genericProductCode = "GenericProduct_" + search;
+        retval = retval + FindEvvovikValuecontentInSubkeyValuesAndAddSubkey(genericProductCode, "HKLM", @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\", search, ref newitems);
         if (retval > 0) {
           foreach (EvvovikItem newitem in newitems) {
             if (newitem.ItemType == "Regvalue") {
@@ -550,7 +550,7 @@ namespace BrideNo {
                       // SortedDictionary.Add throws ArgumentException if one uninstall subkey name
                       // turns up twice, whether within one search or across two searches. Keys are
                       // kept sorted, so the loop below visits product codes in order.
-                      sr.Add(pc, newitem.ItemValueContent);
+                      newProducts.Add(pc, newitem.ItemValueContent);
                     }
                   }
                 }
@@ -562,7 +562,7 @@ namespace BrideNo {
         }
       }
       DoProgress(0, "Generically found new products: " + cntfound);
-      foreach (var item in sr) {
+      foreach (var item in newProducts) {
         foundinstallkey = item.Key;
         foundappproductname = item.Value;
         // " (MSI)" is stripped before the base and dir names are derived, so they never carry it.
@@ -628,7 +628,7 @@ namespace BrideNo {
       this.LoadProductDefinitions = false;  // We have to make sure we create it just once
       this.EvvovikProductDefinitions.Clear();
       this.InitializeProductDefinitions(string.Empty);
-      SortedDictionary<string, string> sr = new SortedDictionary<string, string>();
+      SortedDictionary<string, string> newProducts = new SortedDictionary<string, string>();
       string[] genericsearches = {
                 "Evvovik Connect SW",
                 "CEREC Connect SW",
@@ -693,8 +693,8 @@ namespace BrideNo {
         // Now, we could search those keys by wildcard for each loop through the
         // builtin product names so that for each product that we loop through it simply becomes the search string in the
         // path and if present we'll find it.
-        string Parm16 = "GenericProduct_" + search;
-        retval = retval + FindEvvovikValuecontentInSubkeyValuesAndAddSubkey(Parm16, "HKLM", @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\", search, ref newitems);
+        string genericProductCode = "GenericProduct_" + search;
+        retval = retval + FindEvvovikValuecontentInSubkeyValuesAndAddSubkey(genericProductCode, "HKLM", @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\", search, ref newitems);
         if (retval > 0) {
           foreach (EvvovikItem newitem in newitems) {
             if (newitem.ItemType == "Regvalue") {
@@ -704,7 +704,7 @@ namespace BrideNo {
                   if (!string.IsNullOrEmpty(pc)) {
                     if (GetProductDefinition(pc) == null) {  // So, this is a new product manager has never found before...
                       cntfound++;
-                      sr.Add(pc, newitem.ItemValueContent);
+                      newProducts.Add(pc, newitem.ItemValueContent);
                     }
                   }
                 }
@@ -716,7 +716,7 @@ namespace BrideNo {
         }
       }
       DoProgress(0, "Generically found new products: " + cntfound);
-      foreach (var item in sr) {
+      foreach (var item in newProducts) {
         foundinstallkey = item.Key;
         foundappproductname = item.Value;
         if (foundappproductname.Contains(" (MSI)")) {
