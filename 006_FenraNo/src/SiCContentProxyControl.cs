@@ -142,7 +142,7 @@ namespace FenraNo
             if (element == null)
                 return null;
 
-            DependencyProperty property2 = unee.Property;
+            DependencyProperty targetProperty = unee.Property;
 
             ObjectInfo info;
 
@@ -158,10 +158,10 @@ namespace FenraNo
             }
 
             // A property supplied by the handler takes precedence over a lookup by name.
-            if (property2 == null)
-                property2 = SiCWpfTools.GetProperty(element, property.Name);
+            if (targetProperty == null)
+                targetProperty = SiCWpfTools.GetProperty(element, property.Name);
 
-            if (property2 == null)
+            if (targetProperty == null)
             {
                 return null;
             }
@@ -170,13 +170,13 @@ namespace FenraNo
             {
                 // Created once per name. Whether it is a TransformInfo depends on the first
                 // property resolved.
-                info = CreateInfoObject(property2);
+                info = CreateInfoObject(targetProperty);
                 infoStore.Add(property.Name, info);
             }
 
             // Records the new element's current value as its original, then pushes the stored
             // value onto it.
-            info.Init(property2, element);
+            info.Init(targetProperty, element);
 
             return info;
         }

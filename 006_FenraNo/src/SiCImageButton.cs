@@ -60,7 +60,7 @@ namespace FenraNo
         [Description("Kann ein Brush, ImageSource, Color, Visual, Color oder Color-String sein.")]
         public Object ImageOrBrush
         {
-            get { return (Object)GetValue(ImageOrBrushProperty); }
+            get { return GetValue(ImageOrBrushProperty); }
             set { SetValue(ImageOrBrushProperty, value); }
         }
 

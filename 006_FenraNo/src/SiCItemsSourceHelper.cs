@@ -83,10 +83,10 @@ namespace FenraNo
             }
             // A new array is always created, so the property sees a new value. For example, with
             // ["a","b"] and level 4 set to "A", the result is ["a","b",null,null,"A"].
-            String[] arr1 = new String[Math.Max(level + 1, arr.Length)];
-            Array.Copy(arr, arr1, arr.Length);
-            arr1[level] = value;
-            SetGroupNameArray(obj, arr1);
+            String[] newNames = new String[Math.Max(level + 1, arr.Length)];
+            Array.Copy(arr, newNames, arr.Length);
+            newNames[level] = value;
+            SetGroupNameArray(obj, newNames);
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace FenraNo
         /// <returns><b>true</b> if the key combination matches, otherwise <b>false</b>.</returns>
         public override bool Matches(object targetElement, InputEventArgs inputEventArgs)
         {
-            bool tmp = false;
+            bool matches = false;
             // Input that is not from the keyboard, such as mouse events, never matches.
             KeyEventArgs inputArgs = inputEventArgs as KeyEventArgs;
 
@@ -136,10 +136,10 @@ namespace FenraNo
                 // Modifiers must equal the live keyboard state exactly, e.g. a Ctrl+S gesture does
                 // not match Ctrl+Shift+S. A gesture key of None matches any key with those
                 // modifiers. The activation trigger plays no part here.
-                tmp = (CurrentKey == eventKey || CurrentKey == Key.None) && Modifiers == Keyboard.Modifiers;
+                matches = (CurrentKey == eventKey || CurrentKey == Key.None) && Modifiers == Keyboard.Modifiers;
             }
 
-            return tmp;
+            return matches;
         }
     }
 }

@@ -93,7 +93,7 @@ namespace FenraNo.Arc
             _sweepAuto = true;
             // Nothing is computed before Loaded, because UpdateActualArcSegment returns early
             // while IsLoaded is false.
-            Loaded += (param0, param1) =>
+            Loaded += (sender, e) =>
             {
                 UpdateActualArcSegment();
             };

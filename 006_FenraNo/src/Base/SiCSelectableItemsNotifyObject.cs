@@ -71,30 +71,30 @@ namespace FenraNo.Base
 			// duplicates.
 			if (item is TItem)
 			{
-				var selectbleItem = (TItem)item;
-				if (selectbleItem.IsSelected)
+				var selectableItem = (TItem)item;
+				if (selectableItem.IsSelected)
 				{
-					if (!_selectedItems.Contains(selectbleItem))
+					if (!_selectedItems.Contains(selectableItem))
 					{
-						_selectedItems.Add(selectbleItem);
+						_selectedItems.Add(selectableItem);
 					}
 				}
 				else
 				{
 					// Removing an item that is not in the list has no effect.
-					_selectedItems.Remove(selectbleItem);
+					_selectedItems.Remove(selectableItem);
 				}
 			}
 		}
 
 		protected virtual void OnIsSelectedChanged(System.EventArgs e)
 		{
-			OnPropertyChanged("IsSelected");
+			OnPropertyChanged(SiCSelectableItemNotifyObject.IsSelectedPropertyName);
 		}
 
 		protected virtual void OnSelectedItemsChanged(NotifyCollectionChangedEventArgs e)
 		{
-			OnPropertyChanged("IsSelected");
+			OnPropertyChanged(SiCSelectableItemNotifyObject.IsSelectedPropertyName);
 		}
 
 	}

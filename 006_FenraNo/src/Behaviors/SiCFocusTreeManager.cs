@@ -56,7 +56,7 @@ namespace FenraNo.Behaviors
         // Setting the same instance again needs no re-wiring.
         if (args.OldValue == args.NewValue) return;
 
-        DependencyObject element = sender as DependencyObject;
+        DependencyObject element = sender;
         if (element == null) throw new InvalidCastException("Type of sender must be a DependencyObject");
 
         // Detach runs before Attach, so an element is never wired to two helpers at once.
@@ -272,7 +272,7 @@ namespace FenraNo.Behaviors
     /// </summary>
     public static readonly DependencyProperty FocusPriorityProperty =
         DependencyProperty.RegisterAttached("FocusPriority", typeof(int), typeof(SiCFocusTreeManager),
-            new FrameworkPropertyMetadata((int)(0),
+            new FrameworkPropertyMetadata(0,
                 new PropertyChangedCallback(FocusPriorityPropertyChanged)));
 
     /// <summary>
@@ -299,7 +299,7 @@ namespace FenraNo.Behaviors
     /// </summary>
     private static void FocusPriorityPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
     {
-      DependencyObject element = sender as DependencyObject;
+      DependencyObject element = sender;
       // A priority above zero attaches a helper; zero or below removes it. The default of 0 means
       // no helper.
       if (element != null)
@@ -414,7 +414,7 @@ namespace FenraNo.Behaviors
     {
       if (args.OldValue == args.NewValue) return;
 
-      DependencyObject element = sender as DependencyObject;
+      DependencyObject element = sender;
       if (element == null) throw new InvalidCastException("Type of sender must be a DependencyObject");
 
       if (args.OldValue != null)

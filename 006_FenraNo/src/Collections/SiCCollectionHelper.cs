@@ -57,8 +57,7 @@ namespace FenraNo.Collections
           {
             foreach (T item in _list)
             {
-              T item1 = item;
-              _added(item1);
+              _added(item);
             }
           }
         }

@@ -203,7 +203,7 @@ namespace FenraNo.CustomControls {
 		[System.ComponentModel.Category("Evvovik")]
 		[System.ComponentModel.Description("Gibt zurück oder setzt den visuellen Inhalt des Fähnchens bei einem Banner. Wird nur verwendet, wenn StylePattern auf Banner steht.")]
 		public object FlagContent {
-			get { return (object)GetValue(FlagContentProperty); }
+			get { return GetValue(FlagContentProperty); }
 			set { SetValue(FlagContentProperty, value); }
 		}
 
@@ -283,7 +283,7 @@ namespace FenraNo.CustomControls {
 		[System.ComponentModel.Category("Evvovik")]
 		[System.ComponentModel.Description("Gibt zurück oder setzt den visuellen Inhalt des Fähnchens bei einem Banner. Wird nur verwendet, wenn StylePattern auf Banner steht. Wird nur verwendet, wenn StylePattern auf Banner steht.")]
 		public object CheckedFlagContent {
-			get { return (object)GetValue(CheckedFlagContentProperty); }
+			get { return GetValue(CheckedFlagContentProperty); }
 			set { SetValue(CheckedFlagContentProperty, value); }
 		}
 

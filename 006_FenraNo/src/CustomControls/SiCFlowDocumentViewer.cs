@@ -114,7 +114,7 @@ namespace FenraNo.CustomControls
         }
 
         public static readonly DependencyProperty MinZoomfactorProperty =
-            DependencyProperty.Register("MinZoomfactor", typeof(Double), typeof(SiCFlowDocumentViewer), new FrameworkPropertyMetadata((Double)0.1));
+            DependencyProperty.Register("MinZoomfactor", typeof(Double), typeof(SiCFlowDocumentViewer), new FrameworkPropertyMetadata(0.1));
 
         #endregion MinZoomfactor property
 
@@ -352,7 +352,7 @@ namespace FenraNo.CustomControls
         {
             // CanExecute stays false by default, so fit to width is disabled only while the zoom
             // is exactly 1.
-            if (!Zoomfactor.Equals((Double)1))
+            if (!Zoomfactor.Equals(1.0))
             {
                 args.CanExecute = true;
             }
@@ -360,7 +360,7 @@ namespace FenraNo.CustomControls
 
         private void OnFitToWidthCommandExecute(object sender, ExecutedRoutedEventArgs args)
         {
-            Zoomfactor = (Double)1;
+            Zoomfactor = 1.0;
         }
 
         private void OnIncreaseZoomCommandCanExecuted(object sender, CanExecuteRoutedEventArgs args)
@@ -555,7 +555,7 @@ namespace FenraNo.CustomControls
             // decides the page count.
             if (Document is IDocumentPaginatorSource)
             {
-                IDocumentPaginatorSource currentFlowDocument = Document as IDocumentPaginatorSource;
+                IDocumentPaginatorSource currentFlowDocument = Document;
                 if (currentFlowDocument.DocumentPaginator is DynamicDocumentPaginator)
                 {
                     // The page count is read now and the rebuild is queued at Loaded priority, so

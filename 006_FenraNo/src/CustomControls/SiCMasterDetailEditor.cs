@@ -300,8 +300,8 @@ namespace FenraNo.CustomControls
             // callback, and it is ignored here.
             if (element != null && args.NewValue != null)
             {
-                var flag = (bool)args.NewValue;
-                if (flag)
+                var switchedOn = (bool)args.NewValue;
+                if (switchedOn)
                 {
                     element.Focus();
                     // The reset is queued on the dispatcher rather than done inline, so this

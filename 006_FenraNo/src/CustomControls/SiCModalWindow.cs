@@ -112,7 +112,7 @@ namespace FenraNo.CustomControls
 
         // Using a DependencyProperty as the backing store for DimOpacity.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty DimOpacityProperty =
-            DependencyProperty.Register("DimOpacity", typeof(double), typeof(SiCModalWindow), new FrameworkPropertyMetadata((double)0.0));
+            DependencyProperty.Register("DimOpacity", typeof(double), typeof(SiCModalWindow), new FrameworkPropertyMetadata(0.0));
 
         #endregion DimOpacity DependencyProperty
 

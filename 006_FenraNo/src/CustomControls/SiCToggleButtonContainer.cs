@@ -129,7 +129,7 @@ namespace FenraNo.CustomControls {
 		[System.ComponentModel.Category("Evvovik")]
 		[System.ComponentModel.Description("Gibt den CurrentButtonId an, also den ausgewählten und aktiven Bearbeitungsschritt.")]
 		public object CurrentButtonId {
-			get { return (object)GetValue(CurrentButtonIdProperty); }
+			get { return GetValue(CurrentButtonIdProperty); }
 			set { SetValue(CurrentButtonIdProperty, value); }
 		}
 
@@ -149,7 +149,7 @@ namespace FenraNo.CustomControls {
 		[System.ComponentModel.Browsable(true)]
 		[System.ComponentModel.Description("Gibt den RequestedButtonId an, also den gerade gedrückten Button, bevor der ausgewählte Step aktiviert wird.")]
 		public object RequestedButtonId {
-			get { return (object)GetValue(RequestedButtonIdProperty); }
+			get { return GetValue(RequestedButtonIdProperty); }
 			set { SetValue(RequestedButtonIdProperty, value); }
 		}
 

@@ -56,7 +56,7 @@ namespace FenraNo.DataTemplateSelectors {
     }
 
     public DataTemplate SelectTemplate(object item, DependencyObject container, SiIResourceSelectorContext resourceSelectorContext) {
-      object item1 = item;
+      object value = item;
       if (filterValues != null) {
         // Unlike the rest of the method, a null item passes when FilterItemType is null, and
         // returns null when it is set. The type check runs before the property lookup.
@@ -66,34 +66,34 @@ namespace FenraNo.DataTemplateSelectors {
         if (!CheckExpandoProperty(item, propertyName))
           return null;
         if (!string.IsNullOrEmpty(propertyName)) {
-          item1 = SiCWpfTools.GetValue(item, propertyName);
+          value = SiCWpfTools.GetValue(item, propertyName);
         }
-        Type val1Type = item1 != null ? item1.GetType() : null;
-        string val1_String = null;
+        Type valueType = value != null ? value.GetType() : null;
+        string valueText = null;
         // Filter entries are tried in list order and the first match wins. An empty list never
         // matches and returns null.
-        foreach (object val2 in filterValues) {
-          var val2_1 = val2;
-          if (val2_1 is MarkupExtension)
-            val2_1 = ((MarkupExtension) val2_1).ProvideValue(item as IServiceProvider);
-          if (val2_1 is Regex) {
-            if (val1_String == null) {
+        foreach (object filterEntry in filterValues) {
+          var filterValue = filterEntry;
+          if (filterValue is MarkupExtension)
+            filterValue = ((MarkupExtension) filterValue).ProvideValue(item as IServiceProvider);
+          if (filterValue is Regex) {
+            if (valueText == null) {
               // The string form is built once, on the first Regex entry. A null value is matched
               // as an empty string.
-              val1_String = item1 != null ? item1.ToString() : string.Empty;
+              valueText = value != null ? value.ToString() : string.Empty;
             }
-            if (((Regex) val2_1).IsMatch(val1_String))
+            if (((Regex) filterValue).IsMatch(valueText))
               return SiCDataTemplateManager.ResolveDataTemplate(DataTemplate, item, container);
           } else {
             // Non-regex entries are converted to the runtime type of the compared value, so "5"
             // can equal 5. A null value skips conversion and only matches a null entry.
-            if (val1Type != null) {
+            if (valueType != null) {
               if (PropertyValueConverter != null)
-                val2_1 = PropertyValueConverter.Convert(val2_1, val1Type, null, CultureInfo.InvariantCulture);
+                filterValue = PropertyValueConverter.Convert(filterValue, valueType, null, CultureInfo.InvariantCulture);
               else
-                val2_1 = SiCTargetTypeConverter.Convert(val2_1, val1Type, null);
+                filterValue = SiCTargetTypeConverter.Convert(filterValue, valueType, null);
             }
-            if (object.Equals(item1, val2_1))
+            if (object.Equals(value, filterValue))
               return SiCDataTemplateManager.ResolveDataTemplate(DataTemplate, item, container);
           }
         }

@@ -215,7 +215,7 @@ namespace FenraNo.Decorators
             UIElement child = null;
             // This lookup cache is shared by the four groups: 0 means not yet looked up, 1 element
             // found, 2 none. So GetStateSourceElement() runs at most once per update.
-            int flag = 0;
+            int lookupState = 0;
 
             // Common states
             EVisualCommonStates commonState = this.CommonState;
@@ -224,7 +224,7 @@ namespace FenraNo.Decorators
                 // Precedence is Disabled, then Pressed (ButtonBase only), then MouseOver. With no
                 // source element the state is Normal.
                 commonState = EVisualCommonStates.Normal;
-                if (this.GetStateSourceElement(ref child, ref flag))
+                if (this.GetStateSourceElement(ref child, ref lookupState))
                 {
                     if (!child.IsEnabled)
                         commonState = EVisualCommonStates.Disabled;
@@ -243,7 +243,7 @@ namespace FenraNo.Decorators
             if (focusState == EVisualFocusStates.Automatic)
             {
                 focusState = EVisualFocusStates.Unfocused;
-                if (this.GetStateSourceElement(ref child, ref flag))
+                if (this.GetStateSourceElement(ref child, ref lookupState))
                 {
                     if (child.IsFocused)
                         focusState = EVisualFocusStates.Focused;
@@ -255,7 +255,7 @@ namespace FenraNo.Decorators
             EVisualCheckStates checkState = this.CheckState;
             if (checkState == EVisualCheckStates.Automatic)
             {
-                if (this.GetStateSourceElement(ref child, ref flag))
+                if (this.GetStateSourceElement(ref child, ref lookupState))
                 {
                     ToggleButton tb = child as ToggleButton;
                     if (tb != null)
@@ -277,7 +277,7 @@ namespace FenraNo.Decorators
             if (selState == EVisualSelectionStates.Automatic)
             {
                 selState = EVisualSelectionStates.Unselected;
-                if (this.GetStateSourceElement(ref child, ref flag))
+                if (this.GetStateSourceElement(ref child, ref lookupState))
                 {
                     // Reads the attached property, which is false on elements where it was never
                     // set.
@@ -288,14 +288,14 @@ namespace FenraNo.Decorators
             this.GotoState(selState.ToString(), useTransactions);
         }
 
-        bool GetStateSourceElement(ref UIElement child, ref int flag)
+        bool GetStateSourceElement(ref UIElement child, ref int lookupState)
         {
-            if (flag == 0)
+            if (lookupState == 0)
             {
                 child = this.GetStateSourceElement();
-                flag = child != null ? 1 : 2;
+                lookupState = child != null ? 1 : 2;
             }
-            return flag == 1;
+            return lookupState == 1;
         }
 
         protected virtual UIElement GetStateSourceElement()

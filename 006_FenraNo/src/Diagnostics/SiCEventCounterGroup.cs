@@ -63,9 +63,9 @@ namespace FenraNo.Diagnostics
                     // another counter type throws instead of creating a duplicate.
                     if (_counters[i].Name == name)
                     {
-                        SiCSampleCollection result1 = _counters[i];
-                        if (result1 is T) return (T)result1;
-                        throw new InvalidCastException(string.Format("Object is not {0}, but a {1}", typeof(T).FullName, result1.GetType().FullName));
+                        SiCSampleCollection counter = _counters[i];
+                        if (counter is T) return (T)counter;
+                        throw new InvalidCastException(string.Format("Object is not {0}, but a {1}", typeof(T).FullName, counter.GetType().FullName));
 
                     }
                 }
@@ -199,7 +199,7 @@ namespace FenraNo.Diagnostics
             if (_timer == null)
             {
                 _timer = new Timer();
-                _timer.Elapsed += (param0, param1) => MesureTimes();
+                _timer.Elapsed += (sender, e) => MeasureTimes();
             }
             // Ratio of calc to measure interval, e.g. 1 s calc over 250 ms measure gives 4; the
             // same statement also sets the timer interval.
@@ -207,7 +207,7 @@ namespace FenraNo.Diagnostics
 
         }
 
-        private void MesureTimes()
+        private void MeasureTimes()
         {
             double measureInterval;
             double lastTimeFactor;

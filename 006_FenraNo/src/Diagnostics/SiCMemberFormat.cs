@@ -112,11 +112,11 @@ namespace FenraNo.Diagnostics
 								}
 								break;
 							case MemberTypes.Method:
-								MethodInfo mi1 = (MethodInfo)mi;
-								if(mi1.GetParameters().Length == 0)
+								MethodInfo method = (MethodInfo)mi;
+								if(method.GetParameters().Length == 0)
 								{
-									name = mi1.Name + "()";
-									value = mi1.Invoke(obj, null);
+									name = method.Name + "()";
+									value = method.Invoke(obj, null);
 								}
 								break;
 						}
@@ -187,9 +187,9 @@ namespace FenraNo.Diagnostics
 									if(value is IEnumerable)
 									{
 										int item = 0;
-										foreach(object obj2 in (IEnumerable)value)
+										foreach(object element in (IEnumerable)value)
 										{
-											MemberToStringInternal(sb, obj2, memberTypes, join, string.Format("{0}  {1}[{2}]: ", pre, prefix, item), post, submemberNames, valueFilter);
+											MemberToStringInternal(sb, element, memberTypes, join, string.Format("{0}  {1}[{2}]: ", pre, prefix, item), post, submemberNames, valueFilter);
 											item++;
 										}
 									}
@@ -250,9 +250,9 @@ namespace FenraNo.Diagnostics
 						case MemberTypes.Property:
 							return ((PropertyInfo)mi).GetValue(obj, parameters);
 						case MemberTypes.Method:
-							MethodInfo mi1 = (MethodInfo)mi;
-							if(mi1.GetParameters().Length == (parameters == null? 0: parameters.Length) )
-								return mi1.Invoke(obj, null);
+							MethodInfo method = (MethodInfo)mi;
+							if(method.GetParameters().Length == (parameters == null? 0: parameters.Length) )
+								return method.Invoke(obj, null);
 
 							break;
 					}

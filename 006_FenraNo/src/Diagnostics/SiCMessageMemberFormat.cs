@@ -147,7 +147,7 @@ namespace FenraNo.Diagnostics
             {
                 StringBuilder sbInter = new StringBuilder();
                 // Items are indented by one tab more than the list itself.
-                string _join = $"{join}\t";
+                string itemJoin = $"{join}\t";
                 sbInter.Append(join);
                 sbInter.Append(name);
                 sbInter.Append(" = ");
@@ -164,7 +164,7 @@ namespace FenraNo.Diagnostics
                 {
                     // Each item is rendered with a header holding the list name and the item
                     // index. Items that have no public instance fields add nothing.
-                    MemberToStringInternal(sbInter, elem, _join, $"{join}{name} Item {itemNumber}: {_join}", join);
+                    MemberToStringInternal(sbInter, elem, itemJoin, $"{join}{name} Item {itemNumber}: {itemJoin}", join);
                     itemNumber++;
                 }
 

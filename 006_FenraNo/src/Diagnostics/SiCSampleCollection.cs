@@ -11,7 +11,7 @@ namespace FenraNo.Diagnostics {
     /// Null property name tells bindings that all properties changed. One shared instance is enough
     /// because the args are never changed.
     /// </summary>
-    protected static readonly System.ComponentModel.PropertyChangedEventArgs PropertyChangedEventArgsForAll = new System.ComponentModel.PropertyChangedEventArgs((string) null);
+    protected static readonly System.ComponentModel.PropertyChangedEventArgs PropertyChangedEventArgsForAll = new System.ComponentModel.PropertyChangedEventArgs(null);
 
     internal abstract void CalcSnapShot(double timeFactor);
     internal abstract void OnSnapShot(bool fireNewSnapshot);

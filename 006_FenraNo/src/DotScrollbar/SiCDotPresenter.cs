@@ -100,10 +100,10 @@ namespace FenraNo.DotScrollbar
         {
             if (this._currentInvisibleDotScroller != null && this.ItemScrollerExtendedWidth - this.ItemScrollerActualWidth > 0.0 && this._currentInvisibleDotScroller.ExtentWidth - this._currentInvisibleDotScroller.ActualWidth > 0.0)
             {
-                double num = (this._currentInvisibleDotScroller.ExtentWidth - this._currentInvisibleDotScroller.ActualWidth) / (this.ItemScrollerExtendedWidth - this.ItemScrollerActualWidth) * this.Offset;
-                if (!double.IsInfinity(num) && !double.IsNaN(num))
+                double dotOffset = (this._currentInvisibleDotScroller.ExtentWidth - this._currentInvisibleDotScroller.ActualWidth) / (this.ItemScrollerExtendedWidth - this.ItemScrollerActualWidth) * this.Offset;
+                if (!double.IsInfinity(dotOffset) && !double.IsNaN(dotOffset))
                 {
-                    this._currentInvisibleDotScroller.ScrollToHorizontalOffset(num);
+                    this._currentInvisibleDotScroller.ScrollToHorizontalOffset(dotOffset);
                 }
             }
         }

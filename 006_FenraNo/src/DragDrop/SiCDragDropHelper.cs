@@ -85,7 +85,7 @@ namespace FenraNo.DragDrop
         Object _dragData = null;
         Object _dragSource = null;
         Object _dragTarget = null;
-        List<Object> _MulipleSelectionList = new List<Object>();
+        List<Object> _multipleSelectionList = new List<Object>();
         List<SiIDragDropTarget> _currentDragTargets = new List<SiIDragDropTarget>();
 
         #endregion
@@ -157,16 +157,16 @@ namespace FenraNo.DragDrop
 
                     UIElement s = (UIElement)sender;
 
-                    _MulipleSelectionList = GetMultipleSelectionList(sender as DependencyObject);
+                    _multipleSelectionList = GetMultipleSelectionList(sender as DependencyObject);
 
 
                     // With more than one selected element, and the sender among them, the default
                     // preview in multi-item mode replaces any custom one.
-                    if (_MulipleSelectionList != null)
+                    if (_multipleSelectionList != null)
                     {
-                        if (_MulipleSelectionList.Count > 1)
+                        if (_multipleSelectionList.Count > 1)
                         {
-                            foreach (UIElement element in _MulipleSelectionList)
+                            foreach (UIElement element in _multipleSelectionList)
                             {
                                 if (element.Equals(s))
                                 {
@@ -184,14 +184,14 @@ namespace FenraNo.DragDrop
                             // With no list on the sender itself, the list attached to its
                             // DataContext is used. It matches either the sender or the sender's
                             // data item.
-                            _MulipleSelectionList = ((FrameworkElement)sender).DataContext is DependencyObject ? GetMultipleSelectionList((DependencyObject)((FrameworkElement)sender).DataContext) : null;
+                            _multipleSelectionList = ((FrameworkElement)sender).DataContext is DependencyObject ? GetMultipleSelectionList((DependencyObject)((FrameworkElement)sender).DataContext) : null;
 
-                            if (_MulipleSelectionList != null)
+                            if (_multipleSelectionList != null)
                             {
-                                if (_MulipleSelectionList.Count > 1)
+                                if (_multipleSelectionList.Count > 1)
                                 {
 
-                                    foreach (object element in _MulipleSelectionList)
+                                    foreach (object element in _multipleSelectionList)
                                     {
                                         if (element.Equals(s) || ((FrameworkElement)sender).DataContext.Equals(element))
                                         {

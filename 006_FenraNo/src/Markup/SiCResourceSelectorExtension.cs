@@ -40,7 +40,7 @@ namespace FenraNo.Markup
             if (this.UseAlsoContextResources)
             {
                 // determine the context through which we may access resources
-                IProvideValueTarget service = SiCMarkupHelper.GetProvideValueTarget(serviceProvider, this, true) as IProvideValueTarget;
+                IProvideValueTarget service = SiCMarkupHelper.GetProvideValueTarget(serviceProvider, this, true);
                 // Without a provide-value target, the extension itself is returned instead of a
                 // converter.
                 if (service == null)

@@ -50,13 +50,13 @@ namespace FenraNo.Panels
                         var fixedWidthSum = fixedChildren.Select(child => child.DesiredSize.Width).Sum();
                         // Example: width 300, one fixed child of 60, two sharing children: (300 -
                         // 60) / 2 = 120 each.
-                        var allowedWidth = (availableSize.Width - fixedWidthSum) / (double)shareChildren.Count();
+                        var allowedWidth = (availableSize.Width - fixedWidthSum) / shareChildren.Count();
                         allowedSize = new Size(allowedWidth, availableSize.Height);
                     }
                     else
                     {
                         var fixedHeightSum = fixedChildren.Select(child => child.DesiredSize.Height).Sum();
-                        var allowedHeight = (availableSize.Height - fixedHeightSum) / (double)shareChildren.Count();
+                        var allowedHeight = (availableSize.Height - fixedHeightSum) / shareChildren.Count();
                         allowedSize = new Size(availableSize.Width , allowedHeight);
                     }
                     if (horizontal)

@@ -48,7 +48,7 @@ namespace FenraNo.StepMenu
                     "HasOptionalItems",
                     typeof(bool),
                     typeof(SiCStepMenu),
-                    new PropertyMetadata((bool)false));
+                    new PropertyMetadata(false));
 
             // The public identifier is exposed for binding and reading only; writes need the
             // private key, so only this class can set it.
@@ -58,7 +58,7 @@ namespace FenraNo.StepMenu
             ShowOptionalsExpanderProperty = DependencyProperty.Register("ShowOptionalsExpander",
                                                     typeof(bool),
                                                     typeof(SiCStepMenu),
-                                                    new FrameworkPropertyMetadata((bool)false));
+                                                    new FrameworkPropertyMetadata(false));
 
 
             // Register a metadata for the HasArrowEnd dependency property
@@ -243,11 +243,11 @@ namespace FenraNo.StepMenu
                     }
                     else
                     {
-                        menuItem.SetValue(SiCArrowButtonShape.StartCornerRadiusProperty, (double)0.0);
+                        menuItem.SetValue(SiCArrowButtonShape.StartCornerRadiusProperty, 0.0);
                     }
 
                     // Always set the ending corner to zero for all items
-                    menuItem.SetValue(SiCArrowButtonShape.EndCornerRadiusProperty, (double)0.0);
+                    menuItem.SetValue(SiCArrowButtonShape.EndCornerRadiusProperty, 0.0);
                 }
                 else if (itemProxy != null)
                 {
@@ -263,11 +263,11 @@ namespace FenraNo.StepMenu
                     }
                     else
                     {
-                        itemProxy.SetValue(SiCArrowButtonShape.StartCornerRadiusProperty, (double)0.0);
+                        itemProxy.SetValue(SiCArrowButtonShape.StartCornerRadiusProperty, 0.0);
                     }
 
                     // Always set the ending corner radius to zero for all items
-                    itemProxy.SetValue(SiCArrowButtonShape.EndCornerRadiusProperty, (double)0.0);
+                    itemProxy.SetValue(SiCArrowButtonShape.EndCornerRadiusProperty, 0.0);
                 }
             }
 
