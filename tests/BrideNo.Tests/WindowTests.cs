@@ -20,6 +20,9 @@ namespace BrideNo.Tests
                 Assert.Equal("{E7A0FF01-0000-4000-8000-00000000FF01}", spm.EvvovikProductDefinitions[0].EvvovikProductUpdateDefinitions.Single().ProductCode);
                 Assert.Contains("DetectMode: True", Machine.Log(form));
                 Assert.DoesNotContain("SPM1003", Machine.Log(form));
+                // Opening a backup starts this executable; its path is quoted, spaces and all.
+                using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Classes\EvvovikProductManager\shell\open\command"))
+                    Assert.Equal("\"" + System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName + "\" -restorefile:\"%1\"", key.GetValue(string.Empty));
             }
         }
     }

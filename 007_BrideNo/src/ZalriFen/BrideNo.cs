@@ -2635,12 +2635,12 @@ namespace ZalriFen
         /// <summary>
         /// Registers the extension per user under HKCU\Software\Classes with the ProgID
         /// "EvvovikProductManager". Windows replaces %1 with the opened file's path, and the quotes
-        /// in the arguments keep paths with spaces whole.
+        /// around the executable and in the arguments keep paths with spaces whole.
         /// </summary>
         private void CreateFileAssociation(string fileextension, string executablepath, string arguments)
         {
             EvvovikProductManager.AddRegkeyEntry("HKCU", "Software\\Classes\\" + fileextension, string.Empty, "EvvovikProductManager");
-            EvvovikProductManager.AddRegkeyEntry("HKCU", "Software\\Classes\\EvvovikProductManager\\shell\\open\\command", string.Empty, executablepath + " " + arguments);
+            EvvovikProductManager.AddRegkeyEntry("HKCU", "Software\\Classes\\EvvovikProductManager\\shell\\open\\command", string.Empty, "\"" + executablepath + "\" " + arguments);
         }
 
         protected override void Dispose(bool disposing)
