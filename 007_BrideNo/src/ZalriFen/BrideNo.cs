@@ -1245,7 +1245,8 @@ namespace ZalriFen
         /// Makes sure Program.BackupFolder names an existing folder. If it does not, or
         /// selectFolder is true, the user picks one. The dialog starts at the current folder or at
         /// a EvvovikBackups folder on the drive FindLargestDrive suggests. The choice is stored
-        /// under the preferences key in HKLM, so it applies machine-wide.
+        /// under the preferences key in HKLM, so it applies machine-wide. Returns false when no
+        /// existing folder is set afterwards, for example when the first choice is cancelled.
         /// </summary>
         private bool CheckBackupFolder(bool selectFolder)
         {
@@ -1320,7 +1321,7 @@ namespace ZalriFen
                     }
                 }
             }
-            return true;
+            return !string.IsNullOrEmpty(Program.BackupFolder) && SCUtils.MyDirExists(Program.BackupFolder);
         }
 
         /// <summary>
