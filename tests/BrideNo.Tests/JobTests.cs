@@ -45,6 +45,21 @@ namespace BrideNo.Tests
             using (RegistryKey key = Machine.HKLM.CreateSubKey(@"SYSTEM\CurrentControlSet\services\SiConfig"))
                 key.SetValue("ImagePath", root + "\\SiConfig.exe");
             Machine.Shortcut(Machine.Root + "/Common/Desktop/CEREC.lnk", apppath + "CEREC.exe");
+            // Two classes whose ProgID child names the product, one with two values and one with
+            // none: each child is searched once.
+            foreach (string clsid in new[] { "{C1A55000-0000-4000-8000-000000000001}", "{C1A55000-0000-4000-8000-000000000002}" })
+            {
+                using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64).CreateSubKey(@"CLSID\" + clsid))
+                {
+                    if (clsid.EndsWith("1}"))
+                    {
+                        key.SetValue(string.Empty, "CEREC Document");
+                        key.SetValue("AppID", clsid);
+                    }
+                    using (RegistryKey progid = key.CreateSubKey("ProgID"))
+                        progid.SetValue(string.Empty, "CERECSW.Document.1");
+                }
+            }
             using (ZalriFen.BrideNo form = Machine.Open())
             {
                 Machine.Call(form, "findAllProductsToolStripMenuItem_Click", null, null);
@@ -54,6 +69,8 @@ namespace BrideNo.Tests
                 string[] found = spm.EvvovikProductDefinitions.SelectMany(d => d.ItemList).Select(i => i.ItemType + " " + i.ItemName + (i.ItemType == "Regvalue" ? " " + i.ItemValueName : "")).ToArray();
                 Assert.Equal(new[]
                 {
+                    "Regkey CLSID\\{c1a55000-0000-4000-8000-000000000001}",
+                    "Regkey CLSID\\{c1a55000-0000-4000-8000-000000000002}",
                     "Regvalue SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\SharedDLLs\\ " + apppath + "CEREC.dll",
                     "Regkey " + Machine.Uninstall + Cerec,
                     "File " + Machine.Root + "/Common/Desktop\\/CEREC.lnk",
@@ -61,7 +78,8 @@ namespace BrideNo.Tests
                     "Service SiConfig",
                     "Regkey SYSTEM\\CurrentControlSet\\services\\SiConfig"
                 }, found);
-                Assert.Contains("Finished, total number of items found: 6", Machine.Log(form));
+                Assert.Contains("Unique items: 6 Detected items: 8", Machine.Log(form));
+                Assert.Contains("Finished, total number of items found: 8", Machine.Log(form));
             }
         }
 

@@ -42,7 +42,7 @@ namespace BrideNo.Tests
             Program.ProductCodes.Clear();
             Program.AdminMode = true;
             // Through the registry API: Mono caches the keys it has loaded.
-            foreach (RegistryKey hive in new[] { HKLM, RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64) })
+            foreach (RegistryKey hive in new[] { HKLM, RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64), RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry64) })
             {
                 foreach (string key in hive.GetSubKeyNames())
                     hive.DeleteSubKeyTree(key);

@@ -339,33 +339,32 @@ namespace BrideNo
                                         ret += FindEvvovikFileOrFolder(productcode, valuecontent, ref myEvvovikItemList);
                                     }
                                 }
+                            } // end foreach
 
-                                // open second level of subkeys
-                                tempkey = basekey.OpenSubKey(TrailingBackslash(subkeyname + subkeyname2),
-                                    Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, System.Security.AccessControl.RegistryRights.ExecuteKey);
-                                if (tempkey != null)
+                            // open second level of subkeys
+                            tempkey = basekey.OpenSubKey(TrailingBackslash(subkeyname + subkeyname2),
+                                Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree, System.Security.AccessControl.RegistryRights.ExecuteKey);
+                            if (tempkey != null)
+                            {
+                                regsubkeys = tempkey.GetSubKeyNames();
+                                // The nested search goes through the five-argument overload,
+                                // which passes recursive=false, so the search reaches only one
+                                // level below each child key, however deep the tree is.
+                                if (recursive && (regsubkeys.Count() > 0))
                                 {
-                                    regsubkeys = tempkey.GetSubKeyNames();
-                                    // The nested search goes through the five-argument overload,
-                                    // which passes recursive=false, so the search reaches only one
-                                    // level below each child key, however deep the tree is.
-                                    if (recursive && (regsubkeys.Count() > 0))
+                                    int retsub = 0;
+                                    retsub += FindEvvovikValuecontentInSubkeyValues(productcode, regbase, TrailingBackslash(subkeyname + subkeyname2), searchcontent, ref myEvvovikItemList);
+                                    // Items from the nested search are already in the list.
+                                    // They are added to ret, and the child key is recorded as
+                                    // a Regkey, only when addsubkey is set. With addsubkey
+                                    // false they do not count toward the addregkey test below.
+                                    if (addsubkey && (retsub > 0))
                                     {
-                                        int retsub = 0;
-                                        retsub += FindEvvovikValuecontentInSubkeyValues(productcode, regbase, TrailingBackslash(subkeyname + subkeyname2), searchcontent, ref myEvvovikItemList);
-                                        // Items from the nested search are already in the list.
-                                        // They are added to ret, and the child key is recorded as
-                                        // a Regkey, only when addsubkey is set. With addsubkey
-                                        // false they do not count toward the addregkey test below.
-                                        if (addsubkey && (retsub > 0))
-                                        {
-                                            ret += retsub;
-                                            ret += AddEvvovikItem(productcode, "Regkey", subkeyname + subkeyname2, regbase, _emptyParameter, _emptyParameter, ref myEvvovikItemList);
-                                        }
+                                        ret += retsub;
+                                        ret += AddEvvovikItem(productcode, "Regkey", subkeyname + subkeyname2, regbase, _emptyParameter, _emptyParameter, ref myEvvovikItemList);
                                     }
                                 }
-
-                            } // end foreach
+                            }
                         }
 
                     } // end foreach
