@@ -45,6 +45,16 @@ namespace BrideNo.Tests
         }
 
         [Fact]
+        public void TheVersionCheckFindsTheInstalledVersionAndKeepsTheCatalog()
+        {
+            string root = Machine.Reset("version");
+            Machine.Install("{E7A00001-0000-4000-8000-000000000001}", "CEREC SW 5.3.1.123", root, "CEREC", "CEREC");
+            EvvovikProductManager spm = new EvvovikProductManager();
+            Assert.True(spm.IsProductVersionInstalled("CEREC SW", "5.3.1"));
+            Assert.NotNull(spm.GetProductDefinition("{E7A00001-0000-4000-8000-000000000001}"));
+        }
+
+        [Fact]
         public void ThePackageCacheRootIsNeitherDeletedNorDeletable()
         {
             Machine.Reset("cache");

@@ -432,7 +432,7 @@ namespace BrideNo {
         return false;
       }
 
-      // This call also clears the catalog list and resets the find flags on this instance.
+      // This call also resets the find flags on this instance.
       ArrayList found = FindInstalledProductsGenerically(null);
       if (found == null || found.Count == 0) {
         return false;
@@ -477,7 +477,8 @@ namespace BrideNo {
 
     /// <summary>
     /// Scans the machine Uninstall key for each search name and returns the names of installed
-    /// products whose code is not in the catalog, in ascending order. null means the built-in list.
+    /// products, in ascending order. The catalog is emptied for the scan, so cataloged products are
+    /// listed too, and loaded again at the end. null means the built-in list.
     /// </summary>
     public ArrayList FindInstalledProductsGenerically(string[] searchproductnames) {
       string foundinstallkey = string.Empty;
@@ -493,8 +494,8 @@ namespace BrideNo {
       int cntfound = 0;
       ArrayList bretval = new ArrayList();
       // With LoadProductDefinitions false, the InitializeProductDefinitions call below only resets
-      // the find flags and returns true. After the Clear the catalog list therefore stays empty,
-      // and the flag stays false for every later call on this instance.
+      // the find flags and returns true. After the Clear the catalog list therefore stays empty
+      // until the end of the scan.
       this.LoadProductDefinitions = false;  // We have to make sure we create it just once
       this.EvvovikProductDefinitions.Clear();
       this.InitializeProductDefinitions(string.Empty);
@@ -543,8 +544,8 @@ namespace BrideNo {
                   // whole name is used.
                   string pc = newitem.ItemName.Substring(newitem.ItemName.LastIndexOf(@"\") + 1);   // This should be our productcode again!
                   if (!string.IsNullOrEmpty(pc)) {
-                    // Only subkeys for which GetProductDefinition returns null are kept, so
-                    // cataloged products are not reported as new.
+                    // Only subkeys for which GetProductDefinition returns null are kept. The
+                    // catalog is empty during the scan, so that is every subkey.
                     if (GetProductDefinition(pc) == null) {  // So, this is a new product manager has never found before...
                       cntfound++;
                       // SortedDictionary.Add throws ArgumentException if one uninstall subkey name
@@ -603,6 +604,9 @@ namespace BrideNo {
           bretval.Sort();
         }
       }
+      // The catalog emptied for the scan is loaded again, so later catalog checks find it.
+      this.LoadProductDefinitions = true;
+      this.InitializeProductDefinitions(string.Empty);
       return bretval;
     }
 
@@ -759,6 +763,9 @@ namespace BrideNo {
           bretval.Sort();
          }
       }
+      // The catalog emptied for the scan is loaded again, so later catalog checks find it.
+      this.LoadProductDefinitions = true;
+      this.InitializeProductDefinitions(string.Empty);
       return bretval;
     }
 
