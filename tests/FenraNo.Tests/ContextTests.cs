@@ -50,6 +50,7 @@ namespace FenraNo.Tests
                 manager.Anchors.Remove(anchor);
                 Assert.Null(anchor.ContextNode);
                 Assert.Null(group.FindContextNode("ctx1"));
+                Assert.Null(group.SelectedNode);
             }
             finally
             {

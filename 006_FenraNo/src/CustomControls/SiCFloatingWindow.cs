@@ -67,6 +67,11 @@ namespace FenraNo.CustomControls
         /// same delta.
         /// </summary>
         private Point _lastOwnerLocation;
+        /// <summary>
+        /// Set while the window is dragged and cleared by the next mouse move after the release,
+        /// so only the end of a drag can dock the window.
+        /// </summary>
+        private bool _wasDragged;
 
         #region [Dependency properties]
         #region [IsMoving attached and readonly]
@@ -707,6 +712,7 @@ namespace FenraNo.CustomControls
             }
             else if (msg == WM_MOVING)
             {
+                _wasDragged = true;
                 // WM_MOVING hands over, through lParam, the rectangle the window is about to take.
                 // Writing an altered rectangle back into that buffer is what holds the window in
                 // place or keeps it inside the owner during a drag. When both CanBeMoved and
@@ -1321,9 +1327,9 @@ namespace FenraNo.CustomControls
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            // Releasing the left button over a matching drop element counts as docking. The
-            // highlight is cleared and this window closes. Non-matching elements only lose their
-            // non-dockable highlight.
+            // Releasing the left button at the end of a drag over a matching drop element counts
+            // as docking. The highlight is cleared and this window closes. Non-matching elements
+            // only lose their non-dockable highlight.
             if (e.LeftButton == MouseButtonState.Released)
             {
                 var matchingDropElements = GetDropElementsUnderThisWindow();
@@ -1334,7 +1340,8 @@ namespace FenraNo.CustomControls
                         if (IsMatchingDropElement(dropElement))
                         {
                             SiCFloatingWindow.SetIsDockableFloatingWindowOver(dropElement, false);
-                            this.Close();
+                            if (_wasDragged)
+                                this.Close();
                         }
                         else
                         {
@@ -1342,6 +1349,7 @@ namespace FenraNo.CustomControls
                         }
                     }
                 }
+                _wasDragged = false;
             }
         }
 

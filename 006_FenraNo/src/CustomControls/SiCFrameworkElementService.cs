@@ -52,12 +52,7 @@ namespace FenraNo.CustomControls
             return (InputBindingCollection)obj.GetValue(AppendInputBindingsProperty);
         }
 
-        /// <summary>
-        /// The value is typed int, but the property is registered as InputBindingCollection, so
-        /// SetValue with an int fails the type check; XAML assignment goes through the property
-        /// itself.
-        /// </summary>
-        public static void SetAppendInputBindings(FrameworkElement obj, int value)
+        public static void SetAppendInputBindings(FrameworkElement obj, InputBindingCollection value)
         {
             obj.SetValue(AppendInputBindingsProperty, value);
         }

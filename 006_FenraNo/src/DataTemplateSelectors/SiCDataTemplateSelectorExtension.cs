@@ -46,9 +46,9 @@ namespace FenraNo.DataTemplateSelectors
 
 
   /// <summary>
-  /// Holds the selector and the resource context it was declared with.
+  /// Holds the selector and the resource context it was declared with, and selects through both.
   /// </summary>
-  public class SiCDataTemplateSelectorWithContext
+  public class SiCDataTemplateSelectorWithContext : DataTemplateSelector
   {
     private readonly SiIDataTemplateSelector _dataTemplateSelector;
     private readonly SiIResourceSelectorContext _resourceSelectorContext;
@@ -57,6 +57,11 @@ namespace FenraNo.DataTemplateSelectors
     {
       _dataTemplateSelector = dataTemplateSelector;
       _resourceSelectorContext = resourceSelectorContext;
+    }
+
+    public override DataTemplate SelectTemplate(object item, DependencyObject container)
+    {
+      return _dataTemplateSelector.SelectTemplate(item, container, _resourceSelectorContext);
     }
   }
 }
